@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// AutoPilot is 0, the default for an unset field.
+/// </summary>
+public enum Ending {
+	AutoPilot, // enemy controlled
+	Sequence // direct take over
+}
