@@ -5,5 +5,6 @@ using UnityEngine;
 /// </summary>
 public enum Ending {
 	AutoPilot, // enemy controlled
-	Sequence // direct take over
+	Sequence, // direct take over
+	Flashy // the end trigger's flash
 }

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum Opening {
 	AutoPilot, // enemy controlled
 	Sequence, // direct take over
-	FlashSummon // flash summon
+	FlashSummon, // flash summon
+	OpenGate // door opens, set by OpeningController
 }

@@ -1,13 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum eMode
-{
-    Loop,
-    Ping,
-    Once
-}
-
 /// <summary>
 /// Moves the object through Nodes, given relative to its starting transform, with a pause at each
 /// node.

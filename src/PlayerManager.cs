@@ -169,6 +169,18 @@ public class PlayerManager : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Swaps the Vamp for its upside-down form, or back, and the new form finishes the turn.
+    /// </summary>
+    public void PlayerToInverse() {
+        if (ActivePlayer.GetType() == typeof(Vamp_Controller)) {
+            Instance.Transforming<Vamp_Inverse>();
+        } else {
+            Instance.Transforming<Vamp_Controller>();
+        }
+        ActivePlayer.ActiveState = "turnB";
+    }
+
     public void ChangeState(string s) {
         ActivePlayer.ActiveState = s;
     }

@@ -166,6 +166,13 @@ public abstract class Player_Controller : FSMBase {
         }
     }
 
+    /// <summary>
+    /// Moves at the given speed with no extra multiplier, as a run does.
+    /// </summary>
+    protected void xMovement(float speed) {
+        xMovement(speed, 1.0f, true);
+    }
+
     protected void yMovement(float speed, bool b) {
         if (CanMove) {
             float axis = GameInput.Vertical;

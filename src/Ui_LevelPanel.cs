@@ -8,7 +8,8 @@ public class Ui_LevelPanel : MonoBehaviour
     Image[] Levels_Image;
    
     /// <summary>
-    /// Each child is a level slot in order; child index i reads the save key "lv_lock_" + i.
+    /// Each child is a level slot in order; child index i is level i + 1 and reads the save key
+    /// "lv_lock_" + (i + 1).
     /// </summary>
     void Start()
     {
@@ -18,7 +19,7 @@ public class Ui_LevelPanel : MonoBehaviour
 
             Levels_Image[i] = gameObject.transform.GetChild(i).GetComponent<Image>();
 
-            float _obtain = SaveLoad_Manager.GetFloat("lv_lock_" + i, 0);
+            float _obtain = SaveLoad_Manager.GetFloat("lv_lock_" + (i + 1), 0);
 
             // Slot 0 is always shown open and its raycastTarget is never changed.
             if (i == 0) {
@@ -44,7 +45,7 @@ public class Ui_LevelPanel : MonoBehaviour
         for (int i = 0; i < Levels_Image.Length; i++)
         {
 
-            float _obtain = SaveLoad_Manager.GetFloat("lv_lock_" + i, 0);
+            float _obtain = SaveLoad_Manager.GetFloat("lv_lock_" + (i + 1), 0);
 
             if (i == 0)
             {

@@ -214,6 +214,23 @@ public class Vamp_Controller : Player_Controller
             _m_Climb_Ray = Physics2D.Raycast(_m_Climb_PointRay, Vector2.down, Data.Climb_RayDis, Data.MidAutoClimb_Mask);
         }
     }
+    /// <summary>
+    /// Casts the wall rays from the front and back points, mirrored by FaceDirection: the front
+    /// one finds the wall to climb, the back one the wall to jump to.
+    /// </summary>
+    private void WallClimbing()
+    {
+        if (FaceDirection) {
+            C_RayPosC = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Front.x, Data.WallClimb_Ray_Front.y));
+            C_RayPosD = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Back.x, Data.WallClimb_Ray_Back.y));
+        }
+        else {
+            C_RayPosC = transform.TransformPoint(Data.WallClimb_Ray_Front);
+            C_RayPosD = transform.TransformPoint(Data.WallClimb_Ray_Back);
+        }
+        _wallClimbRay_V = Physics2D.Raycast(C_RayPosC, AvatarTransform.TransformVector(Vector2.left).normalized, Data.WallClimb_Front_Dis, SolidLayer);
+        _wallClimbRay_B = Physics2D.Raycast(C_RayPosD, AvatarTransform.TransformVector(Vector2.right).normalized, Data.WallClimb_Back_Dis, SolidLayer);
+    }
     private void SwapAvatarTransform()
     {
         // Flips the avatar horizontally by negating the x scale. Calling it twice restores the
@@ -535,6 +552,7 @@ public class Vamp_Controller : Player_Controller
         xMovement(Data.VampMoveSpeed, _extraSpeed, true);
         JumpingActions();
         EdgeClimbing();
+        WallClimbing();
 
         if (_h_Climb_Ray.collider != null && CanClimb)
         {
@@ -703,6 +721,7 @@ public class Vamp_Controller : Player_Controller
     {
         yMovement(Data.WallClimb_Speed, true);
         EdgeClimbing();
+        WallClimbing();
         // The wall jump needs the back ray to hit a wall behind the player. The target sits half a
         // collider width plus s_wallOffset out from that wall.
         if (_wallClimbRay_B.collider != null && GameInput.JumpPressed)
@@ -746,6 +765,15 @@ public class Vamp_Controller : Player_Controller
                 _wallJumpState = false;
             }
         }
+        else if (_h_Climb_Ray.collider != null && CanClimb)
+        {
+            _h_Climb_HitPoint = _h_Climb_Ray.point;
+            ActiveState = "autoClimb";
+        }
+        else if (_wallClimbRay_V.collider == null)
+        {
+            ActiveState = "fall";
+        }
     }
     protected void wallClimb_Exit()
     {
@@ -783,6 +811,8 @@ public class Vamp_Controller : Player_Controller
         if (RotateValue >= 1.0f)
         {
             AvatarCenter.rotation = Quaternion.Euler(90, 180, 0);
+            // Edge-on, the other form takes over and goes on with turnB.
+            PlayerManager.Instance.PlayerToInverse();
         }
     }
     private void turnB_Enter()

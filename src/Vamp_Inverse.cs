@@ -32,6 +32,7 @@ public class Vamp_Inverse : Vamp_Controller
         if (RotateValue >= 1)
         {
             AvatarCenter.rotation = Quaternion.Euler(90, 180, 0);
+            PlayerManager.Instance.PlayerToInverse();
         }
     }
 

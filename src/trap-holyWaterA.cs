@@ -119,3 +119,136 @@ class State_holyA_idle : State
         }
     }
 }
+
+class State_holyA_playAct : State
+{
+    trap_holyWaterA _holywater;
+
+    private float _timer;
+
+    public State_holyA_playAct(trap_holyWaterA element)
+    {
+        _holywater = element;
+    }
+
+    /// <summary>
+    /// 1 when the player is to the right of the trap, else -1; the throw's x is mirrored by it.
+    /// </summary>
+    public static float XDirection(trap_holyWaterA trap)
+    {
+        return PlayerManager.Instance.ActivePlayer.transform.position.x > trap.transform.position.x ? 1 : -1;
+    }
+
+    public static Vector3 Mirror(Vector3 p, float x_direction)
+    {
+        return new Vector3(p.x * x_direction, p.y, p.z);
+    }
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        float _x_direction = XDirection(_holywater);
+        _holywater.Hand.gameObject.SetActive(true);
+        _holywater.Hand.Play("act", 0, 0f);
+        // The hand turns around Y to face the player's side.
+        _holywater.Hand_Pivot.localRotation = Quaternion.Euler(0, _x_direction > 0 ? 0 : 180, 0);
+
+        // The throw's curve is drawn in the trap's space, mirrored toward the player.
+        int points = 10;
+        _holywater.Line.positionCount = points;
+        for (int i = 0; i < points; i++)
+        {
+            Vector3 p = _holywater.calculateBezierCurve(i / (points - 1f), Mirror(_holywater.P0, _x_direction), Mirror(_holywater.P1, _x_direction), Mirror(_holywater.P2, _x_direction));
+            _holywater.Line.SetPosition(i, _holywater.transform.TransformPoint(p));
+        }
+        _timer = 0;
+    }
+
+    public override void OnUpdate()
+    {
+        _timer += Time.deltaTime;
+
+        if (_timer >= _holywater.WaitTimer2)
+        {
+            _timer = 0;
+            _holywater.TransitionTo<State_holyA_drop>();
+        }
+    }
+}
+
+class State_holyA_drop : State
+{
+    trap_holyWaterA _holywater;
+
+    private float _progress;
+    private float _x_direction;
+
+    public State_holyA_drop(trap_holyWaterA element)
+    {
+        _holywater = element;
+    }
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        _x_direction = State_holyA_playAct.XDirection(_holywater);
+        _progress = 0;
+        _holywater.HolyWater_bullet.gameObject.SetActive(true);
+    }
+
+    public override void OnUpdate()
+    {
+        // The bottle flies along the curve at Progression per second.
+        _progress = Mathf.Clamp01(_progress + Time.deltaTime * _holywater.Progression);
+        Vector3 p = _holywater.calculateBezierCurve(_progress, State_holyA_playAct.Mirror(_holywater.P0, _x_direction), State_holyA_playAct.Mirror(_holywater.P1, _x_direction), State_holyA_playAct.Mirror(_holywater.P2, _x_direction));
+        _holywater.HolyWater_bullet.position = _holywater.transform.TransformPoint(p);
+
+        if (_progress >= 1f)
+        {
+            _holywater.TransitionTo<State_holyA_holyWater>();
+        }
+    }
+}
+
+class State_holyA_holyWater : State
+{
+    trap_holyWaterA _holywater;
+
+    private float _timer;
+
+    public State_holyA_holyWater(trap_holyWaterA element)
+    {
+        _holywater = element;
+    }
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        // The holy water lands where the bottle did, and is a hazard for AreaHazard seconds.
+        Vector3 landing = _holywater.HolyWater_bullet.position;
+        _holywater.HolyWater_bullet.gameObject.SetActive(false);
+        _holywater.HolyWater_Area.transform.position = landing;
+        _holywater.HolyWater_Area.SetActive(true);
+        _holywater.ParticleEffect.transform.position = landing;
+        _holywater.ParticleEffect.gameObject.SetActive(true);
+        _holywater.ParticleEffect.Play();
+        _timer = 0;
+    }
+
+    public override void OnUpdate()
+    {
+        _timer += Time.deltaTime;
+
+        if (_timer >= _holywater.AreaHazard)
+        {
+            _timer = 0;
+            _holywater.TransitionTo<State_holyA_idle>();
+        }
+    }
+
+    public override void OnExit()
+    {
+        _holywater.HolyWater_Area.SetActive(false);
+        _holywater.ParticleEffect.gameObject.SetActive(false);
+    }
+}
