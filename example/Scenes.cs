@@ -36,6 +36,7 @@ public static class Scenes
         var go = new GameObject(name);
         if (parent != null) go.transform.parent = parent;
         go.transform.localPosition = new Vector3(x, y, 0);
+        go.transform.localRotation = Quaternion.identity;
         return go;
     }
 
@@ -329,7 +330,7 @@ public static class Scenes
         form.JumpSpeed = 4;
         form.FallSpeed = 4;
         form.YRayOffset = up > 0 ? 0.2f : 0.1f;
-        form.RayDepthAmound = 0.3f;
+        form.RayDepthAmound = up > 0 ? 0.3f : 0.05f;
         return form;
     }
 
