@@ -26,7 +26,7 @@ public static class Scenes
         EngineHost.RegisterScene("lv_loading", BuildLoading);
         EngineHost.RegisterScene("lv_essential", BuildEssential);
         EngineHost.RegisterScene("lv_info", () => Add<UiInfo>(Obj("Info")).Music = Clip("info"));
-        for (int i = 1; i <= 10; i++) EngineHost.RegisterScene("lv_" + i, BuildLevel);
+        for (int i = 1; i <= 10; i++) EngineHost.RegisterScene("lv_" + i, Level);
     }
 
     // ------------------------------------------------------------------ helpers
@@ -208,7 +208,7 @@ public static class Scenes
 
     static RectTransform Marker(GameObject bar, string name) { return (RectTransform)UiObj(name, bar.transform, 0, 12).transform; }
 
-    static void BuildLevel()
+    public static void Level()
     {
         var data = ScriptableObject.CreateInstance<OpenClose_Data>();
         data.Doors_Object = new[] { AnimatedPrefab("Door") };
