@@ -81,9 +81,8 @@ namespace UnityEngine
         {
             m_name = name;
             m_transform = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
-            m_transform.m_go = this;
-            m_components.Add(m_transform);
             EngineHost.Register(this);
+            EngineHost.Attach(this, m_transform);
             foreach (Type t in components)
                 if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
         }
