@@ -40,6 +40,10 @@ public static class Program
                     default: Console.WriteLine("unknown command: " + line); break;
                 }
             }
+            catch (TargetInvocationException e)
+            {
+                Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+            }
             catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
             {
                 Console.WriteLine("bad command: " + line);

@@ -14,6 +14,7 @@ public class BatAndPowerUpTests : GameTest
         Wait(0.5f);
     }
 
+    // Job 21. The bat
     [Fact]
     public void BlackWings_TurnTheVampIntoTheBat_ThatWalksJumpsDoubleJumps_AndTurnsBack()
     {
@@ -46,6 +47,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.InRange(Player.transform.position.y, 0f, 0.01f);
     }
 
+    // Job 21. The bat: refresh and head room
     [Fact]
     public void BlackWings_RefreshTheBatsTime_AndWithoutHeadRoomTheVampComesBackLower()
     {
@@ -64,6 +66,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.Equal(y - 1.4f, Player.transform.position.y, 2);
     }
 
+    // Job 22. PowerUp and PowerUpMap
     [Fact]
     public void PowerUp_HidesOnTouch_ComesBackWithReplay_AndTheMapKeepsPositions()
     {
@@ -85,6 +88,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.False(once.transform.GetChild(0).gameObject.activeSelf);
     }
 
+    // Job 23. Lost Boots
     [Fact]
     public void LostBoots_Sprint_LongerWithEachBootTakenDuringIt()
     {
@@ -109,6 +113,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.False(vamp.Sprinting);
     }
 
+    // Job 24. Night Keeper
     [Fact]
     public void NightKeeper_StopsTheClock_FliesToTheBar_AndAddsItsTime()
     {

@@ -30,6 +30,7 @@ public class GameFlowTests : GameTest
         });
     }
 
+    // Job 1. Start-up
     [Fact]
     public void StartUp_LoadsSplash_KeepsMusicAndSave()
     {
@@ -46,6 +47,7 @@ public class GameFlowTests : GameTest
         Assert.Equal(2, EngineHost.FindAll(typeof(SaveLoad_Manager)).Count);
     }
 
+    // Job 2. Splash
     [Fact]
     public void Splash_WaitsPlaysItsTimeline_ThenLoadsTheMenu()
     {
@@ -61,6 +63,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_mainMenu", Active);
     }
 
+    // Job 3. Main menu
     [Fact]
     public void MainMenu_PansTheCameraOnceAtATime()
     {
@@ -90,6 +93,7 @@ public class GameFlowTests : GameTest
         Assert.InRange(Vector2.Distance(menu.Point3, menu.MainCamera.position), 0f, 0.05f);
     }
 
+    // Job 4. Level select (and the unlocked level shows open)
     [Fact]
     public void LevelSelect_ShowsTheUnlockedLevelsOpen_AndOpensOneThroughLoading()
     {
@@ -120,6 +124,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_2", Active);
     }
 
+    // Job 5. Loading
     [Fact]
     public void Loading_ShowsTheScene_LoadsItAfterASecond_AndTurnsTheMusic()
     {
@@ -138,6 +143,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("menu", MusicController.Instance.Music_Source.clip.name);
     }
 
+    // Job 6. Progress
     [Fact]
     public void Progress_IsUnlockedSavedOnPauseAndQuit_AndReadAtStart()
     {
@@ -165,6 +171,7 @@ public class GameFlowTests : GameTest
         Assert.False(File.Exists(SaveLoad_Manager.SavePath));
     }
 
+    // Job 6. Progress: the save's other-device and broken-file paths
     [Theory]
     [InlineData("another-device", 1)]
     [InlineData(null, 5)]
@@ -182,6 +189,7 @@ public class GameFlowTests : GameTest
         Assert.Equal(0f, SaveLoad_Manager.GetFloat("lv_lock_2"));
     }
 
+    // Job 7. Level start
     [Fact]
     public void LevelStart_LoadsTheEssentials_PlaysTheIntro_SummonsThePlayer_AndWaitsForInput()
     {
@@ -215,8 +223,10 @@ public class GameFlowTests : GameTest
         Wait(1f);
         Assert.InRange(GameManager.BigTimer, 58.9f, 59.1f);
         Assert.True(Camera.main.transform.position.y > 0.1f);
+        Assert.Equal(-10f, Camera.main.transform.position.z);
     }
 
+    // Job 7. Level start: the Sequence opening
     [Fact]
     public void Opening_Sequence_PlaysTheTimeline_WithoutTheDoor()
     {
@@ -231,6 +241,7 @@ public class GameFlowTests : GameTest
         Assert.True(Player.gameObject.activeSelf);
     }
 
+    // Job 7. Level start: the FlashSummon opening
     [Fact]
     public void Opening_FlashSummon_SummonsAtOnce()
     {
@@ -242,6 +253,7 @@ public class GameFlowTests : GameTest
         Assert.NotNull(OpeningController.Instance);
     }
 
+    // Job 8. Level clock
     [Fact]
     public void Clock_CountsDownOnTheBar_AndKillsAtZero()
     {
@@ -258,6 +270,7 @@ public class GameFlowTests : GameTest
         Assert.False(Player.gameObject.activeSelf);
     }
 
+    // Job 9. Death and restart
     [Fact]
     public void Death_ByHazard_TheLevelReloadsAfterTwoSeconds()
     {
@@ -271,7 +284,10 @@ public class GameFlowTests : GameTest
         Assert.True(Player.isDead);
         Assert.True(EngineHost.FindAll(typeof(ParticleSystem)).Cast<ParticleSystem>().Single(p => p.name == "VampDeath(Clone)").isPlaying);
         Assert.Equal("state_CM_idle", CameraManager.Instance.ActiveState.GetType().Name);
-        Wait(1.6f);
+        Vector3 held = Camera.main.transform.position;
+        Wait(0.4f);
+        Assert.Equal(held, Camera.main.transform.position);
+        Wait(1.2f);
         Assert.Equal("lv_1", Active);
         Wait(0.3f);
         Assert.Equal("lv_loading", Active);
@@ -279,6 +295,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_1", Active);
     }
 
+    // Job 10. Pause and the level's buttons
     [Fact]
     public void Pause_StopsTime_AndTheButtonsRestartGoHomeAndSlowDown()
     {
@@ -315,6 +332,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_mainMenu", Active);
     }
 
+    // Job 11. Level end
     [Fact]
     public void LevelEnd_WalksOut_ShowsTheEndingPanel_UnlocksAndOpensTheNextLevel()
     {
@@ -328,6 +346,7 @@ public class GameFlowTests : GameTest
         Wait(1f);
         Assert.False(Player.gameObject.activeSelf);
         Assert.InRange(Player.transform.position.x, 15.85f, 16.1f);
+        Assert.InRange(Camera.main.transform.position.x, 14.5f, 16.1f);
         Assert.False(EndingTrigger.Instance.FlashEffect.activeSelf);
         Wait(1.2f);
         Assert.True(Panel("endingPanel").activeSelf);
@@ -338,6 +357,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_2", Active);
     }
 
+    // Job 11. Level end: the other ending, and level 10's end
     [Fact]
     public void LevelEnd_WithoutTheFlash_AndAfterLevelTenTheInfoScene()
     {
@@ -355,6 +375,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_info", Active);
     }
 
+    // Job 12. Info
     [Fact]
     public void Info_GoesHome()
     {

@@ -46,6 +46,7 @@ public class HazardTests : GameTest
         return animator;
     }
 
+    // Job 25. Spike rows
     [Fact]
     public void SpikeRows_PlaceTheirSpikesBetweenTwoPoints_AndTheStaticRowKills()
     {
@@ -79,6 +80,7 @@ public class HazardTests : GameTest
         Assert.Equal("State_GM_Death", GameState);
     }
 
+    // Job 26. Active spikes
     [Fact]
     public void ActiveSpikes_RiseAndSink_DangerousOnlyWhileUp()
     {
@@ -118,6 +120,7 @@ public class HazardTests : GameTest
         Assert.Equal(-1f, group.transform.localPosition.y);
     }
 
+    // Job 27. Wave spikes
     [Fact]
     public void WaveSpikes_RaiseOneAfterAnother_AlongTheSlots()
     {
@@ -146,6 +149,7 @@ public class HazardTests : GameTest
         Assert.False(acts().OrderBy(a => a.transform.localPosition.x).First().enabled);
     }
 
+    // Job 28. Spike traps
     [Fact]
     public void SpikeTraps_ShakeThenSlideOrSwing_WhenTouched()
     {
@@ -183,6 +187,7 @@ public class HazardTests : GameTest
         Assert.Equal(90f, swing.Pivot.eulerAngles.z, 1);
     }
 
+    // Job 29. Destructible spike
     [Fact]
     public void DestructibleSpike_KillsLikeAHazard_AndADiskBreaksIt()
     {
@@ -204,6 +209,7 @@ public class HazardTests : GameTest
         Assert.Equal("State_GM_Death", GameState);
     }
 
+    // Job 30. Hammer
     [Fact]
     public void Hammer_WaitsWindsUpStrikesWithItsHazard_AndLiftsBack()
     {
@@ -247,6 +253,7 @@ public class HazardTests : GameTest
         Assert.Equal(2f, pair.Down_Hammer.position.y, 2);
     }
 
+    // Job 31. Blade disk
     [Fact]
     public void BladeDisk_FallsRollsTowardThePlayer_TurnsAtWalls_RidesPlatforms_AndGoesBackToThePool()
     {
@@ -279,6 +286,7 @@ public class HazardTests : GameTest
         Assert.NotEqual(0f, z);
     }
 
+    // Job 32. Cannon
     [Fact]
     public void Cannon_FiresOneOrASpreadFromThePool_ThenCoolsDown()
     {
@@ -311,6 +319,7 @@ public class HazardTests : GameTest
         Assert.Equal(3, Disks.Count(d => d.gameObject.activeSelf && d.transform.position.x > 25));
     }
 
+    // Job 33. Thrower
     [Fact]
     public void Thrower_AfterItsDelay_PlaysItsClip_WhoseLaunchSpawnsFromThePool()
     {
@@ -332,6 +341,7 @@ public class HazardTests : GameTest
         Assert.Equal(2, Disks.Count(d => d.gameObject.activeSelf));
     }
 
+    // Job 34. Lancer
     [Fact]
     public void Lancer_AttacksEveryDelay_AfterItsFirstDelay()
     {
@@ -350,6 +360,7 @@ public class HazardTests : GameTest
         Assert.True(lancer.Avatar_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.3f);
     }
 
+    // Job 35. Holy water
     [Fact]
     public void HolyWater_ActsThrowsTowardThePlayer_LandsAsAHazard_ThenWaitsAgain()
     {
@@ -393,6 +404,7 @@ public class HazardTests : GameTest
         Assert.False(trap.Hand.gameObject.activeSelf);
     }
 
+    // Job 36. Pool
     [Fact]
     public void Pool_BuildsAtStart_Spawns_GrowsWhenEmpty_TakesBack_AndRefusesOthers()
     {

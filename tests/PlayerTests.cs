@@ -17,6 +17,7 @@ public class PlayerTests : GameTest
         return top;
     }
 
+    // Job 13. Input
     [Fact]
     public void Input_KeysAndTouchButtonsDriveTheSameMoves()
     {
@@ -41,6 +42,7 @@ public class PlayerTests : GameTest
         Assert.False(GameInput.JumpHold);
     }
 
+    // Job 14. Walk
     [Fact]
     public void Walk_TurnsTheAvatar_StopsAtWalls_LeadsTheCamera()
     {
@@ -62,6 +64,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.CameraTargetPoint().x > Player.transform.position.x);
     }
 
+    // Job 15. Jump and fall: the height's bounds
     [Fact]
     public void Jump_HeightFollowsTheHold_WithinItsBounds_AndLands()
     {
@@ -82,6 +85,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.Ground);
     }
 
+    // Job 15. Jump and fall: a ceiling
     [Fact]
     public void Jump_EndsAtACeiling()
     {
@@ -96,6 +100,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.Ground);
     }
 
+    // Job 15. Jump and fall: moving platforms carry the player
     [Fact]
     public void MovingPlatform_CarriesThePlayer()
     {
@@ -115,6 +120,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.x - x, 1.5f, 2.1f);
     }
 
+    // Job 16. Sit
     [Fact]
     public void Sit_WhileDownIsHeld()
     {
@@ -130,6 +136,7 @@ public class PlayerTests : GameTest
         Assert.False(Vamp.Sitting);
     }
 
+    // Job 17. Tele-dash
     [Fact]
     public void TeleDash_JumpsAhead_WithItsGhosts_ThenCoolsDown()
     {
@@ -142,7 +149,11 @@ public class PlayerTests : GameTest
         RushGhost ghost = Vamp.TeleMechanic.GhostObejcts[1];
         Assert.True(ghost.gameObject.activeSelf);
         Assert.True(ghost.transform.position.x > x + 2f);
-        Wait(0.4f);
+        SpriteRenderer fading = Vamp.TeleMechanic.GhostObejcts[2].GetComponent<SpriteRenderer>();
+        Wait(0.15f);
+        Assert.NotEqual(Color.white, fading.color);
+        Assert.False(fading.flipX);
+        Wait(0.25f);
         Assert.Equal("idle", Player.ActiveState);
         Assert.InRange(Player.transform.position.x - x, 3.99f, 4.01f);
         Assert.False(ghost.gameObject.activeSelf);
@@ -154,6 +165,7 @@ public class PlayerTests : GameTest
         Assert.False(Vamp.TeleDone);
     }
 
+    // Job 17. Tele-dash: stepping back out of a wall
     [Fact]
     public void TeleDash_StepsBackOutOfASolidWall()
     {
@@ -166,6 +178,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.x - x, 2.99f, 3.01f);
     }
 
+    // Job 18. Climbing: ledges
     [Fact]
     public void Climbing_MidAndHighLedgesAreClimbedByThemselves()
     {
@@ -190,6 +203,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 2.99f, 3.01f);
     }
 
+    // Job 18. Climbing: the wall climb
     [Fact]
     public void WallClimb_ClimbsUp_WallJumps_ClimbsOntoTheTop_AndFallsOffTheEnd()
     {
@@ -230,6 +244,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 5.99f, 6.01f);
     }
 
+    // Job 19. Parry
     [Fact]
     public void Parry_DestroysTheOneObjectInTheZone()
     {
@@ -252,6 +267,7 @@ public class PlayerTests : GameTest
         Assert.True(first != null);
     }
 
+    // Job 20. Upside down
     [Fact]
     public void Phantom_TurnsTheVampUpsideDown_AndASecondTurnsItBack()
     {
