@@ -7,5 +7,5 @@ public enum Opening {
 	AutoPilot, // enemy controlled
 	Sequence, // direct take over
 	FlashSummon, // flash summon
-	OpenGate // door opens, set by OpeningController
+	OpenGate // OpeningController opens its door
 }

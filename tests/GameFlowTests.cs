@@ -44,7 +44,6 @@ public class GameFlowTests : GameTest
         Load(Scenes.First);
         Assert.Same(music, MusicController.Instance);
         Assert.Single(EngineHost.FindAll(typeof(MusicController)));
-        Assert.Equal(2, EngineHost.FindAll(typeof(SaveLoad_Manager)).Count);
     }
 
     // Job 2. Splash

@@ -81,7 +81,6 @@ namespace UnityEngine
             s_frame++;
             Input.BeginFrame();
             float dt = FrameLength * Time.timeScale;
-            Time.unscaledDeltaTime = FrameLength;
             Time.deltaTime = dt;
             s_time += dt;
             StartPass();
@@ -483,11 +482,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time { get { return (float)EngineHost.s_time; } }
-        public static int frameCount { get { return EngineHost.s_frame; } }
     }
 
     public enum KeyCode { None, Space, LeftShift, LeftArrow, RightArrow, UpArrow, DownArrow, A, D, S, W, X }
