@@ -139,9 +139,15 @@ class State_holyA_playAct : State
         return PlayerManager.Instance.ActivePlayer.transform.position.x > trap.transform.position.x ? 1 : -1;
     }
 
-    public static Vector3 Mirror(Vector3 p, float x_direction)
+    /// <summary>
+    /// The world point at t along the throw's curve: P0, P1 and P2 are in the trap's space, their x
+    /// mirrored toward the player.
+    /// </summary>
+    public static Vector3 ThrowPoint(trap_holyWaterA trap, float t, float x_direction)
     {
-        return new Vector3(p.x * x_direction, p.y, p.z);
+        Vector3 mirror = new Vector3(x_direction, 1, 1);
+        Vector3 p = trap.calculateBezierCurve(t, Vector3.Scale(trap.P0, mirror), Vector3.Scale(trap.P1, mirror), Vector3.Scale(trap.P2, mirror));
+        return trap.transform.TransformPoint(p);
     }
 
     public override void OnEnter()
@@ -153,13 +159,11 @@ class State_holyA_playAct : State
         // The hand turns around Y to face the player's side.
         _holywater.Hand_Pivot.localRotation = Quaternion.Euler(0, _x_direction > 0 ? 0 : 180, 0);
 
-        // The throw's curve is drawn in the trap's space, mirrored toward the player.
         int points = 10;
         _holywater.Line.positionCount = points;
         for (int i = 0; i < points; i++)
         {
-            Vector3 p = _holywater.calculateBezierCurve(i / (points - 1f), Mirror(_holywater.P0, _x_direction), Mirror(_holywater.P1, _x_direction), Mirror(_holywater.P2, _x_direction));
-            _holywater.Line.SetPosition(i, _holywater.transform.TransformPoint(p));
+            _holywater.Line.SetPosition(i, ThrowPoint(_holywater, i / (points - 1f), _x_direction));
         }
         _timer = 0;
     }
@@ -200,8 +204,7 @@ class State_holyA_drop : State
     {
         // The bottle flies along the curve at Progression per second.
         _progress = Mathf.Clamp01(_progress + Time.deltaTime * _holywater.Progression);
-        Vector3 p = _holywater.calculateBezierCurve(_progress, State_holyA_playAct.Mirror(_holywater.P0, _x_direction), State_holyA_playAct.Mirror(_holywater.P1, _x_direction), State_holyA_playAct.Mirror(_holywater.P2, _x_direction));
-        _holywater.HolyWater_bullet.position = _holywater.transform.TransformPoint(p);
+        _holywater.HolyWater_bullet.position = State_holyA_playAct.ThrowPoint(_holywater, _progress, _x_direction);
 
         if (_progress >= 1f)
         {
