@@ -231,7 +231,7 @@ public static class Scenes
 
         var pm = Add<PlayerManager>(Obj("PlayerManager"));
         PlayerData playerData = NewPlayerData();
-        pm.PlayerList = new[] { VampPrefab(playerData, false), BatPrefab(playerData), VampPrefab(playerData, true) };
+        pm.PlayerList = new[] { VampPrefab(playerData, false), BatPrefab(playerData), VampPrefab(Mirrored(NewPlayerData()), true) };
         pm.FirstCharacter = Characters.Vamp;
         pm.BatDeadline = 5;
 
@@ -295,6 +295,16 @@ public static class Scenes
         return d;
     }
 
+    /// <summary>The upside-down form's data: its points mirrored in y, as its overlap points are.</summary>
+    static PlayerData Mirrored(PlayerData d)
+    {
+        d.EdgeClimb_Ray_A.y *= -1;
+        d.MidAutoRayPoint.y *= -1;
+        d.WallClimb_Ray_Front.y *= -1;
+        d.WallClimb_Ray_Back.y *= -1;
+        return d;
+    }
+
     // The parts that every form's code looks up: the avatar with an Animator child, the side and top
     // overlap points, a kinematic body, and the death effect. Upside down, the y's are mirrored.
     static T FormPrefab<T>(string name, PlayerData data, float up) where T : Player_Controller
@@ -346,10 +356,12 @@ public static class Scenes
         vamp.CanClimb = true;
         vamp.CanTeleDash = true;
 
-        var parry = Obj("ParryZone", root.transform);
+        // The parry zone turns with the side probe, so it is always in front of her.
+        float up = inverse ? -1 : 1;
+        var parry = Obj("ParryZone", vamp.SideOverLapGroup);
         vamp.ParryWidow = Add<ParryClass>(parry);
-        SetField(vamp.ParryWidow, "APoint", Obj("APoint", parry.transform, 0.5f, 0.5f).transform);
-        SetField(vamp.ParryWidow, "BPoint", Obj("BPoint", parry.transform, 1.5f, 1.6f).transform);
+        SetField(vamp.ParryWidow, "APoint", Obj("APoint", parry.transform, 0.5f, 0.5f * up).transform);
+        SetField(vamp.ParryWidow, "BPoint", Obj("BPoint", parry.transform, 1.5f, 1.6f * up).transform);
 
         var tele = Obj("TeleMechanic", root.transform);
         vamp.TeleMechanic = Add<VampTeleport>(tele);

@@ -170,13 +170,15 @@ public class PlayerManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Swaps the Vamp for its upside-down form, or back, and the new form finishes the turn.
+    /// Swaps the Vamp for its upside-down form, or back, and the new form finishes the turn. The
+    /// new form's feet go where the old one's head was, the capsule's height away.
     /// </summary>
     public void PlayerToInverse() {
+        var height = ActivePlayer.GetComponent<CapsuleCollider2D>().size.y;
         if (ActivePlayer.GetType() == typeof(Vamp_Controller)) {
-            Instance.Transforming<Vamp_Inverse>();
+            Instance.Transforming<Vamp_Inverse>((Vector2)ActivePlayer.transform.position + Vector2.up * height);
         } else {
-            Instance.Transforming<Vamp_Controller>();
+            Instance.Transforming<Vamp_Controller>((Vector2)ActivePlayer.transform.position + Vector2.down * height);
         }
         ActivePlayer.ActiveState = "turnB";
     }

@@ -770,6 +770,11 @@ public class Vamp_Controller : Player_Controller
             _h_Climb_HitPoint = _h_Climb_Ray.point;
             ActiveState = "autoClimb";
         }
+        // Climbing down, the climb ends once the foot rays find the ground.
+        else if (Ground && GameInput.Vertical < -0.5f)
+        {
+            ActiveState = "idle";
+        }
         else if (_wallClimbRay_V.collider == null)
         {
             ActiveState = "fall";
@@ -785,7 +790,7 @@ public class Vamp_Controller : Player_Controller
     protected float RotateValue = 0.0f;
     /// <summary>
     /// This field is static, so the inverse flag is shared by every instance of the controller.
-    /// Each turn state toggles it.
+    /// turnA toggles it, and each form's turnB sets it to that form's side.
     /// </summary>
     protected static bool InverseMode;
 
@@ -822,7 +827,7 @@ public class Vamp_Controller : Player_Controller
         Rot1 = AvatarCenter.rotation;
         Rot2 = Quaternion.Euler(0, 180, 0);
         AvatarAnimator.StopPlayback();
-        InverseMode = !InverseMode;
+        InverseMode = false;
         parryObject(false);
     }
     private void turnB_Update()

@@ -14,8 +14,7 @@ public class Vamp_Inverse : Vamp_Controller
         Rot1 = AvatarCenter.rotation;
         Rot2 = Quaternion.Euler(90, 180, 0);
         AvatarAnimator.StopPlayback();
-        // Entering either turn state flips the shared static flag, so each pass through turnA or
-        // turnB toggles inverse mode once.
+        // Entering turnA flips the shared static flag; turnB then sets it to this form's side.
         Vamp_Controller.InverseMode = !Vamp_Controller.InverseMode;
     }
 
@@ -43,7 +42,7 @@ public class Vamp_Inverse : Vamp_Controller
         Rot1 = AvatarCenter.rotation;
         Rot2 = Quaternion.Euler(180, 180, 0);
         AvatarAnimator.StopPlayback();
-        Vamp_Controller.InverseMode = !Vamp_Controller.InverseMode;
+        Vamp_Controller.InverseMode = true;
     }
 
     void turnB_Update()

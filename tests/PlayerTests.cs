@@ -244,9 +244,30 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 5.99f, 6.01f);
     }
 
+    // Job 18. Climbing: down the wall to the floor
+    [Fact]
+    public void WallClimb_DownToTheFloor_EndsStandingOnIt()
+    {
+        StartLevel();
+        Settle();
+        Tap(KeyCode.LeftArrow);
+        float x = Player.transform.position.x;
+        Scenes.Block("Wall", x - 1f, 6f, 1f, 6f);
+        Hold(KeyCode.Space, 0.3f);
+        Assert.Equal("wallClimb", Player.ActiveState);
+
+        Hold(KeyCode.DownArrow, 1f);
+        Wait(0.1f);
+        Assert.Equal("idle", Player.ActiveState);
+        Assert.True(Player.Ground);
+        Assert.InRange(Player.transform.position.y, 0f, 0.11f);
+        Hold(KeyCode.RightArrow, 0.3f);
+        Assert.True(Player.transform.position.x > x + 1f);
+    }
+
     // Job 19. Parry
     [Fact]
-    public void Parry_DestroysTheOneObjectInTheZone()
+    public void Parry_DestroysTheOneObjectInTheZone_InFrontOfHer()
     {
         StartLevel();
         Settle();
@@ -259,9 +280,22 @@ public class PlayerTests : GameTest
         Wait(1.1f);
         Assert.Equal("idle", Player.ActiveState);
 
-        var first = Scenes.Obj("A", null, Player.transform.position.x + 1, 1);
+        // Facing left, the zone is on her left.
+        Tap(KeyCode.LeftArrow);
+        Wait(0.1f);
+        float x = Player.transform.position.x;
+        var left = Scenes.Obj("Left", null, x - 1, 1);
+        Scenes.Box(left, 0.4f, 0.4f, true);
+        var right = Scenes.Obj("Right", null, x + 1, 1);
+        Scenes.Box(right, 0.4f, 0.4f, true);
+        Tap(KeyCode.X);
+        Wait(1.2f);
+        Assert.True(left == null);
+        Assert.True(right != null);
+
+        var first = Scenes.Obj("A", null, x - 1, 1);
         Scenes.Box(first, 0.4f, 0.4f, true);
-        Scenes.Box(Scenes.Obj("B", null, Player.transform.position.x + 1.2f, 1), 0.4f, 0.4f, true);
+        Scenes.Box(Scenes.Obj("B", null, x - 1.2f, 1), 0.4f, 0.4f, true);
         Tap(KeyCode.X);
         Wait(0.05f);
         Assert.True(first != null);
@@ -276,7 +310,7 @@ public class PlayerTests : GameTest
         float x = Player.transform.position.x;
         Scenes.Block("Ceiling", x, 6f, 20f, 2f);
         Scenes.PowerUp<PowerUpPhantom>(x + 1.5f, 1);
-        Scenes.PowerUp<PowerUpPhantom>(x + 3f, 3.5f);
+        Scenes.PowerUp<PowerUpPhantom>(x + 4f, 3.5f);
         Hold(KeyCode.RightArrow, 0.3f);
         Assert.Equal("turnA", Player.ActiveState);
         Wait(1.2f);
@@ -287,12 +321,30 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 3.9f, 4.3f);
         Assert.Equal(-1f, (Player.AvatarTransform.parent.rotation * Vector3.up).y, 2);
 
-        Hold(KeyCode.RightArrow, 0.5f);
+        // On the ceiling, a jump goes down and comes back.
+        Hold(KeyCode.Space, 0.2f);
+        Assert.Equal("jump", Player.ActiveState);
+        Assert.True(Player.transform.position.y < 3.5f);
+        Wait(2f);
+        Assert.Equal("idle", Player.ActiveState);
+        Assert.InRange(Player.transform.position.y, 3.9f, 4.3f);
+
+        Hold(KeyCode.RightArrow, 0.7f);
         Assert.Equal("turnA", Player.ActiveState);
         Wait(1.2f);
         Assert.IsType<Vamp_Controller>(Player);
         Wait(3f);
         Assert.Equal("idle", Player.ActiveState);
         Assert.Equal(1f, (Player.AvatarTransform.parent.rotation * Vector3.up).y, 2);
+        Assert.InRange(Player.transform.position.y, 0f, 0.11f);
+
+        // Upright again, she walks, and a rising jump reads as rising.
+        x = Player.transform.position.x;
+        Hold(KeyCode.RightArrow, 0.3f);
+        Assert.True(Player.transform.position.x > x + 1f);
+        EngineHost.PressKey(KeyCode.Space);
+        Wait(0.15f);
+        Assert.True(Player.AvatarTransform.GetChild(0).GetComponent<Animator>().GetFloat("yVelocity") > 0);
+        EngineHost.ReleaseKey(KeyCode.Space);
     }
 }
