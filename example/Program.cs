@@ -18,6 +18,8 @@ public static class Program
         Scenes.Register();
         EngineHost.SceneActivated += name => Console.WriteLine("scene " + name);
         SceneManager.LoadScene(Scenes.First);
+        // The first frame loads the scene, the second runs its Start, as Unity's first frame does.
+        EngineHost.Step();
         EngineHost.Step();
 
         string line;

@@ -179,8 +179,9 @@ public class GameManager : StateManager
 
   public void SlowMotionState()
   {
-    // Only an exact 1 counts as normal speed. Any other scale, including 0 while paused, is set
-    // back to 1.
+    // Only an exact 1 counts as normal speed. While paused the scale stays at 0.
+    if (_pause)
+      return;
     if (Time.timeScale == 1)
       Time.timeScale = .2f;
     else

@@ -68,7 +68,7 @@ public class Hammer : MonoBehaviour {
             // ends the phase.
             Up_Hammer.position = Vector2.Lerp(Up_Hammer.position, _up_BackwardPos, Time.deltaTime * BackwardSpeed);
             // reduce by distance between current position of the circle and _backWard position
-            float iteratorCalculator = Vector3.SqrMagnitude(_up_BackwardPos - Up_Hammer.position);
+            float iteratorCalculator = Vector2.SqrMagnitude(_up_BackwardPos - Up_Hammer.position);
 
             if (DoubleMovement)
             {
@@ -100,7 +100,7 @@ public class Hammer : MonoBehaviour {
         if (_SmasherState == 3)
         {
             Up_Hammer.position = Vector2.Lerp(Up_Hammer.position, _initial_UpPos, Time.deltaTime * BackwardSpeed);
-            float iteratorCalculator = Vector3.SqrMagnitude(_initial_UpPos - Up_Hammer.position);
+            float iteratorCalculator = Vector2.SqrMagnitude(_initial_UpPos - Up_Hammer.position);
 
             if (DoubleMovement)
             {

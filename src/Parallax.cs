@@ -50,7 +50,7 @@ public class Parallax : MonoBehaviour {
         for (int a = 0; a < Backgrounds.Length; a++)
         {
             //posicion del parallax
-            Vector3 _parallax = (_previousPos - transform.position) * (_parallaxScales[a] * Time.deltaTime * this.Speed);
+            Vector3 _parallax = (_previousPos - transform.position) * (_parallaxScales[a] * this.Speed);
 
             //establecemos la nueva posicion
             Backgrounds[a].position = new Vector3(Backgrounds[a].position.x + _parallax.x, Backgrounds[a].position.y + _parallax.y, Backgrounds[a].position.z);

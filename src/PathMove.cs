@@ -96,6 +96,9 @@ public class PathMove : MonoBehaviour
                     break;
                 case eMode.Ping:
                     // Ping reverses at either end, so with nodes 0,1,2 the order is 0,1,2,1,0,1...
+                    // A single node has no other end, and the object stays on it.
+                    if (Nodes.Count < 2)
+                        break;
                     if (_movementForward && _starterNode == Nodes.Count - 1)
                         _movementForward = false;
                     else if (!_movementForward && _starterNode == 0)

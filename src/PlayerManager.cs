@@ -24,9 +24,10 @@ public class PlayerManager : MonoBehaviour {
     private Type _firstGenerate;
     private void Awake() {
         print("PLAYER MANAGER");
-        // A second manager destroys itself but still runs the spawning loop below.
+        // A second manager destroys itself and spawns nothing.
         if (Instance != null) {
             DestroyImmediate(this.gameObject);
+            return;
         } else {
             Instance = this;
         }

@@ -98,9 +98,8 @@ public class SaveLoad_Manager : MonoBehaviour
 				{
 					var key = reader.ReadString();
 					var value = reader.ReadSingle();
-					// Add throws on a duplicate key. The catch then clears everything, so the game
-					// loads with default values.
-					strings.Add(key, value);
+					// The store is static, so a manager loaded again finds its keys already there.
+					strings[key] = value;
 				}  
 			}
 			else

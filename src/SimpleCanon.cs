@@ -59,11 +59,11 @@ public class SimpleCanon : MonoBehaviour
             float y_0 = Mathf.Sin(angle_0);
             Vector3 vec_0 = new Vector3(x_0, y_0);
 
-            // Negating (Angle+180) mirrors it, so vec_1 still sits 180 degrees from vec_0 and
-            // Vector2.Angle between them is always 180.
+            // vec_1 is opposite vec_0, so Vector2.Angle between them is always 180 and the last
+            // barrel is one even step past the one before it.
             float angle_1 = (Angle + 180) * Mathf.Deg2Rad;
-            float x_1 = Mathf.Cos(-angle_1);
-            float y_1 = Mathf.Sin(-angle_1);
+            float x_1 = Mathf.Cos(angle_1);
+            float y_1 = Mathf.Sin(angle_1);
             Vector3 vec_1 = new Vector3(x_1, y_1);
 
             //取得共同單位角度
@@ -191,8 +191,8 @@ public class SimpleCanon : MonoBehaviour
                 Vector2 vec_0 = new Vector2(x_0, y_0);
 
                 float angle_1 = (Angle + 180) * Mathf.Deg2Rad;
-                float x_1 = Mathf.Cos(-angle_1);
-                float y_1 = Mathf.Sin(-angle_1);
+                float x_1 = Mathf.Cos(angle_1);
+                float y_1 = Mathf.Sin(angle_1);
                 Vector2 vec_1 = new Vector2(x_1, y_1);
 
                 //取得共同單位角度

@@ -60,9 +60,8 @@ public class StateManager : MonoBehaviour
             }
         }
 
-        // If no registered state matches, nextState stays null and differs from an active state,
-        // so the transition goes ahead with null.
-        if (nextState == ActiveState)
+        // A state that isn't registered leaves nextState null, and the active state stays.
+        if (nextState == null || nextState == ActiveState)
         {
             Debug.LogError("the State is available NOW! in " + gameObject.name);
             return;

@@ -121,7 +121,7 @@ public class UiMenuController : MonoBehaviour {
 
         // Skips the move once within 0.001 squared units (about 0.03 units) of the target.
         if (distance > 0.001f) {
-            MainCamera.position = Vector2.Lerp(point, Point1, curveValue);
+            MainCamera.position = (Vector3)Vector2.Lerp(point, Point1, curveValue) + new Vector3(0f, 0f, MainCamera.position.z);
         }
 
         // The pan ends by time, not by arrival: after 2 seconds the panel shows and input unlocks
@@ -141,7 +141,7 @@ public class UiMenuController : MonoBehaviour {
         float curveValue = curve.Evaluate(_timer * CameraSpeed);
 
         if (distance > 0.001f) {
-            MainCamera.position = Vector2.Lerp(point, Point2, curveValue);
+            MainCamera.position = (Vector3)Vector2.Lerp(point, Point2, curveValue) + new Vector3(0f, 0f, MainCamera.position.z);
         }
 
         // Same as the menu pan but 1.7 seconds and no panel change.
@@ -159,7 +159,7 @@ public class UiMenuController : MonoBehaviour {
         float curveValue = curve.Evaluate(_timer * CameraSpeed);
 
         if (distance > 0.001f) {
-            MainCamera.position = Vector2.Lerp(point, Point3, curveValue);
+            MainCamera.position = (Vector3)Vector2.Lerp(point, Point3, curveValue) + new Vector3(0f, 0f, MainCamera.position.z);
         }
 
         if (_timer >= 1.7f) {

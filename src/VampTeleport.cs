@@ -90,9 +90,8 @@ public class VampTeleport : MonoBehaviour
             for (int i = 0; i < Data.TeleIteration; i++)
             {
                 _colliderPos = new Vector2(_colliderPos.x - stepLength, _colliderPos.y);
-                // The retry overlap has no layer mask, so any collider blocks a step, not only
-                // Solid.
-                point = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f);
+                // As in the first test, only a Solid collider blocks a step.
+                point = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f, 1 << LayerMask.NameToLayer("Solid"));
                 if (point == null)
                 {
                     break;
@@ -100,8 +99,8 @@ public class VampTeleport : MonoBehaviour
             }
 
             // If no step is free, the point left after the last step is still used. The length
-            // becomes the distance actually travelled.
-            _teleLength = Vector2.Distance(transform.parent.position, _colliderPos);
+            // becomes the distance actually travelled along x.
+            _teleLength = Mathf.Abs(_colliderPos.x - transform.parent.position.x);
             return _colliderPos;
         }
         

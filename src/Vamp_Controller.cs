@@ -885,9 +885,7 @@ public class Vamp_Controller : Player_Controller
         xMovement(Data.VampMoveSpeed, 0.0f, false);
         if(AvatarAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1 && !AvatarAnimator.IsInTransition(0))
         {
-            // This trigger name is "onIdle" in lower case, while the other states use "OnIdle".
-            // Animator triggers are case-sensitive.
-            AvatarAnimator.SetTrigger("onIdle");
+            AvatarAnimator.SetTrigger("OnIdle");
             ActiveState = "idle";
         }
     }

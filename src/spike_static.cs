@@ -11,8 +11,7 @@ public class spike_static : Hazard {
 
 	protected override void Start () {
         base.Start();
-        // Collider sizing uses local positions but spike placement uses world positions, so both
-        // agree only when this object is unscaled and unrotated.
+        // Collider sizing uses local positions; spikes step along the points' world x.
         float distance = Vector2.Distance(Right_Point.localPosition, Left_Point.localPosition);
 
         // Adjust Collider
@@ -23,7 +22,7 @@ public class spike_static : Hazard {
         _box_Collider.offset = new Vector2(centerPoint.x, _box_Collider.offset.y);
 
         // Adjust position of children
-        float iterator = distance / (Iteration - 1);
+        float iterator = (Right_Point.position.x - Left_Point.position.x) / (Iteration - 1);
 
         for (int i = 0; i < Iteration; i++)
         {
@@ -57,7 +56,7 @@ public class spike_static : Hazard {
 
 	private void OnDrawGizmos()
 	{
-        float distance = Vector2.Distance(Right_Point.localPosition, Left_Point.localPosition);
+        float distance = Right_Point.position.x - Left_Point.position.x;
         float iterator = distance / (Iteration - 1);
         
         for (int i = 0; i < Iteration; i++)

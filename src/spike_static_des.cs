@@ -15,7 +15,7 @@ public class Spike_Static_Des : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        float distance = Vector2.Distance(Right_Point.localPosition, Left_Point.localPosition);
+        float distance = Right_Point.position.x - Left_Point.position.x;
         
 
         // Adjust position of children
@@ -51,7 +51,7 @@ public class Spike_Static_Des : MonoBehaviour {
 
     private void OnDrawGizmos()
     {
-        float distance = Vector2.Distance(Right_Point.localPosition, Left_Point.localPosition);
+        float distance = Right_Point.position.x - Left_Point.position.x;
         float iterator = distance / (Iteration - 1);
 
         for (int i = 0; i < Iteration; i++)

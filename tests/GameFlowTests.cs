@@ -78,6 +78,7 @@ public class GameFlowTests : GameTest
         menu.OnCredits();
         Wait(1.1f);
         Assert.InRange(Vector2.Distance(menu.Point1, menu.MainCamera.position), 0f, 0.05f);
+        Assert.Equal(-10f, menu.MainCamera.position.z);
         Assert.True(menu.ButtonsPanel.gameObject.activeSelf);
         Assert.False(menu.TapToStart.activeSelf);
 
@@ -85,11 +86,13 @@ public class GameFlowTests : GameTest
         menu.OnPlayLevel(1);
         Wait(1.8f);
         Assert.InRange(Vector2.Distance(menu.Point2, menu.MainCamera.position), 0f, 0.05f);
+        Assert.Equal(-10f, menu.MainCamera.position.z);
         Assert.Equal("lv_mainMenu", Active);
 
         menu.OnCredits();
         Wait(1.8f);
         Assert.InRange(Vector2.Distance(menu.Point3, menu.MainCamera.position), 0f, 0.05f);
+        Assert.Equal(-10f, menu.MainCamera.position.z);
     }
 
     // Job 4. Level select (and the unlocked level shows open)
@@ -165,6 +168,8 @@ public class GameFlowTests : GameTest
         Load(Scenes.First);
         Assert.Equal(1f, SaveLoad_Manager.GetFloat("lv_lock_2"));
         Assert.Equal(1f, SaveLoad_Manager.GetFloat("lv_lock_3"));
+        Load(Scenes.First);
+        Assert.Equal(1f, SaveLoad_Manager.GetFloat("lv_lock_2"));
 
         SaveLoad_Manager.RemoveSave();
         Assert.False(File.Exists(SaveLoad_Manager.SavePath));
@@ -223,6 +228,11 @@ public class GameFlowTests : GameTest
         Assert.InRange(GameManager.BigTimer, 58.9f, 59.1f);
         Assert.True(Camera.main.transform.position.y > 0.1f);
         Assert.Equal(-10f, Camera.main.transform.position.z);
+
+        // A state that isn't registered leaves the running one in place.
+        State running = GameManager.Instance.ActiveState;
+        GameManager.Instance.TransitionTo<State>();
+        Assert.Same(running, GameManager.Instance.ActiveState);
     }
 
     // Job 7. Level start: the Sequence opening

@@ -219,6 +219,7 @@ public class HazardTests : GameTest
         hammer.Target = Child(hammer.gameObject, "Target", 0, -3).transform;
         hammer.HazardCollider = Child(hammer.Up_Hammer.gameObject, "Hazard").transform;
         hammer.HazardCollider.gameObject.SetActive(false);
+        hammer.Up_Hammer.position = new Vector3(10, 5, 1);
         hammer.FirstDelay = 0.5f;
         hammer.SecondDelay = 0.6f;
         hammer.UpBackwardPoint = 1;
@@ -235,6 +236,8 @@ public class HazardTests : GameTest
         Assert.False(hammer.HazardCollider.gameObject.activeSelf);
         Wait(0.6f);
         Assert.InRange(hammer.Up_Hammer.position.y, 4.85f, 5.05f);
+        Wait(0.7f);
+        Assert.True(hammer.HazardCollider.gameObject.activeSelf);
 
         var pair = Scenes.Obj("Hammers", null, 20, 0).AddComponent<Hammer>();
         pair.DoubleMovement = true;
@@ -314,9 +317,10 @@ public class HazardTests : GameTest
         Wait(0.4f);
         Assert.Equal(2, Disks.Count(d => d.gameObject.activeSelf));
 
-        Cannon(30, 3);
+        Cannon(30, 3).Angle = 30;
         Wait(0.4f);
-        Assert.Equal(3, Disks.Count(d => d.gameObject.activeSelf && d.transform.position.x > 25));
+        var spread = Disks.Where(d => d.gameObject.activeSelf && d.transform.position.x > 25).Select(d => d.transform.TransformDirection(Vector3.down));
+        Assert.Equal(new double[] { -150, -60, 30 }, spread.Select(v => System.Math.Round(System.Math.Atan2(v.y, v.x) * 180 / System.Math.PI)).OrderBy(a => a));
     }
 
     // Job 33. Thrower

@@ -190,7 +190,7 @@ public class PlatformAndSceneryTests : GameTest
             viewer.transform.position += new Vector3(0.1f, 0, 0);
             EngineHost.Step();
         }
-        Assert.True(near.transform.position.x < 0);
+        Assert.Equal(-3f, near.transform.position.x, 3);
         Assert.Equal(2 * near.transform.position.x, far.transform.position.x, 3);
         float z = wheel.transform.eulerAngles.z;
         Wait(0.5f);

@@ -173,6 +173,7 @@ public class PlayerTests : GameTest
         Settle();
         float x = Player.transform.position.x;
         Scenes.Block("Wall", x + 4, 4, 1, 4);
+        Scenes.Box(Scenes.Obj("Trigger", null, x + 3, 1), 2, 2, true);
         Tap(KeyCode.LeftShift);
         Wait(0.5f);
         Assert.InRange(Player.transform.position.x - x, 2.99f, 3.01f);
@@ -279,6 +280,7 @@ public class PlayerTests : GameTest
         Assert.Equal("parry", Player.ActiveState);
         Wait(1.1f);
         Assert.Equal("idle", Player.ActiveState);
+        Assert.True(Player.AvatarTransform.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("OnIdle"));
 
         // Facing left, the zone is on her left.
         Tap(KeyCode.LeftArrow);
