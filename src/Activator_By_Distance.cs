@@ -61,12 +61,10 @@ public class Activator_By_Distance : MonoBehaviour
 	{
         if (OnGizmo)
         {
-            Transform thisP = GetComponent<Transform>();
-
             Gizmos.color = Color.red;
             // The square root turns the squared threshold back into a radius for the drawn sphere.
             float redius = Mathf.Sqrt(Threshold_Distance);
-            Gizmos.DrawWireSphere (thisP.position, redius);
+            Gizmos.DrawWireSphere (transform.position, redius);
         }
 	}
 }

@@ -33,13 +33,12 @@ public class Activator_By_Switch : MonoBehaviour
 
 	void OnDrawGizmos()
 	{
-		Transform thisTransform = GetComponent<Transform>();
 		Gizmos.color = Color.red;
 		if (Behaviours.Length > 0)
 		{
 			for (int i = 0; i < Behaviours.Length; i++)
 			{
-				Gizmos.DrawLine(thisTransform.position, Behaviours[i].transform.position);
+				Gizmos.DrawLine(transform.position, Behaviours[i].transform.position);
 			}
 		}
 	}

@@ -66,7 +66,7 @@ public class Bat_Controller : Player_Controller {
         // platform detaches the bat.
         foreach (RaycastHit2D ray in Rays) {
             if (ray.collider != null && ray.collider.tag == "MovingPlatform") {
-                transform.parent = ray.collider.gameObject.transform;
+                transform.parent = ray.collider.transform;
                 break;
             }
             else {
@@ -87,7 +87,7 @@ public class Bat_Controller : Player_Controller {
             PlayerManager.Instance.PlayerToVamp();
         }
 
-        Text.text = ActiveState.ToString();
+        Text.text = ActiveState;
     }
 
     #region STATES
@@ -202,18 +202,17 @@ public class Bat_Controller : Player_Controller {
 
     void OnDrawGizmos() {
 
-        Transform xForm = GetComponent<Transform>();
         CircleCollider2D cCollider = GetComponent<CircleCollider2D>();
-        float rayCastY = YRayOffset + xForm.position.y;
+        float rayCastY = YRayOffset + transform.position.y;
         float x = 0;
         ColliderAve = cCollider.radius + RayDistance;
 
         for ( int i = 0; i <= 1; i++) {
             if ( i == 0 ) {
-                x = ColliderAve + xForm.position.x;
+                x = ColliderAve + transform.position.x;
             }
             if ( i == 1) {
-                x = - ColliderAve + xForm.position.x;
+                x = - ColliderAve + transform.position.x;
             }
 
             var rayOrigin = new Vector2(x,rayCastY);
@@ -228,7 +227,7 @@ public class Bat_Controller : Player_Controller {
         }
 
         if ( cCollider ) {
-            Gizmos.DrawWireSphere(new Vector3(xForm.position.x, xForm.position.y + cCollider.offset.y, xForm.position.z), cCollider.radius);
+            Gizmos.DrawWireSphere(new Vector3(transform.position.x, transform.position.y + cCollider.offset.y, transform.position.z), cCollider.radius);
         }
 
         if (APointSide && BPointSide ) {
@@ -252,13 +251,13 @@ public class Bat_Controller : Player_Controller {
             Gizmos.DrawWireCube(center, new Vector3(width, height, 0));
         }
 
-        Debug.DrawRay(xForm.position , Vector2.up * 2 , Color.red);
+        Debug.DrawRay(transform.position , Vector2.up * 2 , Color.red);
 
         Vector3 rightPos = new Vector3(CameraOffset.x, CameraOffset.y, 0);
         Vector3 leftPos = new Vector3(-CameraOffset.x, CameraOffset.y, 0);
 
         Vector3 resulPos =  Vector3.Lerp(CPoint, FaceDirection ? leftPos : rightPos , Mathf.Abs(GameInput.Horizontal) * CpointDivide);
-        Gizmos.DrawWireSphere(xForm.TransformPoint(resulPos), 0.1f);
+        Gizmos.DrawWireSphere(transform.TransformPoint(resulPos), 0.1f);
 
     } 
 }

@@ -79,7 +79,7 @@ public class GameManager : StateManager
 
     if (RespawnPoint == null)
       RespawnPoint
-        = GameObject.FindWithTag("Respawn").GetComponent<Transform>();
+        = GameObject.FindWithTag("Respawn").transform;
 
     DefaultState = new State_GM_PreRun(this);
     AllStates.Add(DefaultState);

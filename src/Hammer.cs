@@ -116,8 +116,6 @@ public class Hammer : MonoBehaviour {
 
     private void OnDrawGizmos()
     {
-        var transform = this.GetComponent<Transform>();
-
         Vector2 temPos = new Vector2(Target.localPosition.x, UpBackwardPoint);
         temPos = transform.TransformPoint(temPos);
 

@@ -15,9 +15,9 @@ public class LayerFinder : MonoBehaviour
 
         for (int i = 0; i < _gameobjects.Length; i++)
         {
-            if(LayerMask.LayerToName(_gameobjects[i].gameObject.layer).ToString() == Names)
+            if(LayerMask.LayerToName(_gameobjects[i].layer) == Names)
             {
-                print(_gameobjects[i].gameObject.name);
+                print(_gameobjects[i].name);
             }
         }
     }

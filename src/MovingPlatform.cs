@@ -74,7 +74,6 @@ public class MovingPlatform : PathMove
 
         if (this._debugGizmos)
         {
-            Transform transform = this.GetComponent<Transform>();
             BoxCollider2D boxCollider2D = this.GetComponent<BoxCollider2D>();
             Gizmos.color = Color.yellow;
             // In edit mode the nodes are converted from local space each draw; in play mode the

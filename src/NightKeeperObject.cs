@@ -31,7 +31,7 @@ public class NightKeeperObject : MonoBehaviour
         _respawnPoint = transform.position;
         _timer = 0f;
         _effect = Instantiate(Effect,transform.position,Quaternion.identity);
-        _effect.gameObject.SetActive(false);
+        _effect.SetActive(false);
     }
 
     private void FixedUpdate()
@@ -47,7 +47,7 @@ public class NightKeeperObject : MonoBehaviour
         // Squared distance under 0.001 (about 0.03 units) counts as arrival.
         if(_sqrDis < 0.001f)
         {
-            _effect.gameObject.transform.position = transform.position;
+            _effect.transform.position = transform.position;
             _effect.SetActive(true);
             // Extra time is added before the timer is restarted.
             GameManager.Instance.AddExtraTime();

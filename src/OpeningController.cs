@@ -42,7 +42,7 @@ public class OpeningController : MonoBehaviour
 
 		_door_Anim = _door_obj.GetComponent<Animator>();
 		_vamp_Anim = _vamp_object.GetComponent<Animator>();
-		_vamp_object.gameObject.SetActive(false);
+		_vamp_object.SetActive(false);
 	}
 
 	public void DoorStart()
@@ -59,11 +59,11 @@ public class OpeningController : MonoBehaviour
 		if(_door_Anim != null)
 		_door_Anim.Play("0");
 		yield return new WaitForSeconds(1f);
-		_vamp_object.gameObject.SetActive(true);
+		_vamp_object.SetActive(true);
 		_vamp_Anim.Play("enter");
 		yield return new WaitForSeconds(1f);
 		if(_door_Anim != null)
 		_door_Anim.Play("00");
-		_vamp_object.gameObject.SetActive(false);
+		_vamp_object.SetActive(false);
 	}
 }

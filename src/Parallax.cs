@@ -34,7 +34,7 @@ public class Parallax : MonoBehaviour {
                     int.TryParse(_n, out _index);
 
                     //guardamos hasta lo ordenamos acorde al name del objecto
-                    Backgrounds[_index] = _bg[a].GetComponent<Transform>();
+                    Backgrounds[_index] = _bg[a].transform;
                     // The scale is the negated z, so a background at z -3 moves with scale 3 and
                     // one at z 0 stays still.
                     _parallaxScales[_index] = (Backgrounds[_index].position.z * -1f);

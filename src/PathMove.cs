@@ -126,21 +126,19 @@ public class PathMove : MonoBehaviour
 
     protected virtual void OnDrawGizmos()
     {
-        var _transform = this.GetComponent<Transform>();
-
         if (Nodes.Count > 1 && _debugGizmos) {
             if (!Application.isPlaying)
             {
                 for (int i = 0; i < Nodes.Count; i++)
                 {
-                    Vector3 _startNode = _transform.TransformPoint(this.Nodes[i]);
+                    Vector3 _startNode = transform.TransformPoint(this.Nodes[i]);
 
                     Gizmos.color = Color.yellow;
                     Gizmos.DrawWireSphere(_startNode, 0.1f);
 
                     // Edit-mode lines add the transform position instead of transforming the next
                     // node, so rotation and scale are ignored for the end point.
-                    if (i < Nodes.Count - 1) { Gizmos.DrawLine(_startNode, this.Nodes[i + 1] + _transform.position); } /// <-- +transform.position 
+                    if (i < Nodes.Count - 1) { Gizmos.DrawLine(_startNode, this.Nodes[i + 1] + transform.position); } /// <-- +transform.position 
                 }
                 return;
             }

@@ -91,14 +91,11 @@ public class PlayerManager : MonoBehaviour {
     /// </summary>
     private Vector3 setDirection(Vector3 v) {
         int a = Math.Sign(ActivePlayer.AvatarTransform.localScale.x);
-        var vec = Vector3.zero;
         if (a != Math.Sign(v.x)) {
             if (Math.Sign(v.x) > 0) {
-                vec = new Vector3(a * v.x, v.y, v.z);
-                return vec;
+                return new Vector3(a * v.x, v.y, v.z);
             } else {
-                vec = new Vector3(-1 * v.x, v.y, v.z);
-                return vec;
+                return new Vector3(-1 * v.x, v.y, v.z);
             }
         }
         return v;
@@ -159,8 +156,7 @@ public class PlayerManager : MonoBehaviour {
     }
 
     public void PlayerToVamp() {
-        var a = Instance.ActivePlayer.CheckHeadRoom();
-        if (a) {
+        if (Instance.ActivePlayer.CheckHeadRoom()) {
             // With little head room, the Vamp appears 1.4 units lower.
             var pos = new Vector2(Instance.ActivePlayer.transform.position.x,
                 Instance.ActivePlayer.transform.position.y - 1.4f);

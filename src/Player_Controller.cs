@@ -112,7 +112,7 @@ public abstract class Player_Controller : FSMBase {
         if (AvatarTransform != null) {
             AvatarAnimator = AvatarTransform.GetChild(0).GetComponent<Animator>();
             _initialXScale = AvatarTransform.localScale.x;
-            AvatarCenter = AvatarTransform.transform.parent.GetComponent<Transform>();
+            AvatarCenter = AvatarTransform.parent;
         } else {
             print("THRE IS NO AVATAR!!");
         }
@@ -151,7 +151,7 @@ public abstract class Player_Controller : FSMBase {
 
                 // The probe is flipped before the test so it checks the side the character is
                 // about to move into.
-                var hit = Physics2D.OverlapArea(APointSide.position, BPointSide.position, (int) MovementLayer);
+                var hit = Physics2D.OverlapArea(APointSide.position, BPointSide.position, MovementLayer);
                 if (!hit) {
                     HorizontalInputState = true;
                     transform.Translate(new Vector3(axis * speed * Time.deltaTime * extraSpeed, 0, 0));
@@ -225,8 +225,8 @@ public abstract class Player_Controller : FSMBase {
     public bool CheckHeadRoom() {
         // Looks 2 units straight up on HeadLayer; PlayerToVamp uses this to place the taller form
         // lower.
-        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.up, 2f, (int) HeadLayer);
-        return hit.collider ? true : false;
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.up, 2f, HeadLayer);
+        return hit.collider;
     }
 
     protected void AllColliderState(bool b) {
@@ -248,7 +248,7 @@ public abstract class Player_Controller : FSMBase {
     protected void JumpingActions() {
         // A ceiling overlap stops the jump curve from updating, so the character holds height
         // until the jump is ended.
-        TopCollider = Physics2D.OverlapArea(APointTop.position, BPointTop.position, (int) HeadLayer);
+        TopCollider = Physics2D.OverlapArea(APointTop.position, BPointTop.position, HeadLayer);
 
         // Releasing jump stops further height gain unless double jump is allowed.
         if (GameInput.JumpReleased && !CanDoubleJump) {
@@ -419,7 +419,7 @@ public abstract class Player_Controller : FSMBase {
         gameObject.SetActive(false);
         if (isDead) {
             // The Vamp form's death effect spawns 1 unit higher than its position.
-            Vector3 vect = (this.GetComponent<Player_Controller>().GetType() == typeof(Vamp_Controller))
+            Vector3 vect = (GetType() == typeof(Vamp_Controller))
                 ? transform.position + new Vector3(0, 1f, 0)
                 : transform.position;
             ParticleSystem ps = Instantiate(DeathEffect, vect, Quaternion.identity);
@@ -431,7 +431,7 @@ public abstract class Player_Controller : FSMBase {
     #region AutoPilot State Methods
     protected void autoPilot_Enter() {
         // Auto-walk always runs in the Vamp form, so a Bat is changed first.
-        if (this.GetComponent<Player_Controller>().GetType() == typeof(Bat_Controller)) {
+        if (GetType() == typeof(Bat_Controller)) {
             PlayerManager.Instance.PlayerToVamp();
         }
         GameInput.AutoPilot = true;

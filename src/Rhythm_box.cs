@@ -27,7 +27,7 @@ public class Rhythm_box : MonoBehaviour
 
         for (int i = 0; i < _obj.Length; i++)
         {
-            GameObject _parent = _obj[i].transform.gameObject;
+            GameObject _parent = _obj[i].gameObject;
             if(_parent.transform.parent != null)
             {
                 // The topmost parent is stored so the whole hierarchy is switched, not just the
@@ -61,8 +61,6 @@ public class Rhythm_box : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        var _trans = GetComponent<Transform>();
-
         // Negative when Handle1 is left of or below Handle2.
         float _width = (Handle1.localPosition.x - Handle2.localPosition.x);
         float _height = (Handle1.localPosition.y - Handle2.localPosition.y);
@@ -71,19 +69,18 @@ public class Rhythm_box : MonoBehaviour
         Vector3 _handlePose = (this.Handle1.localPosition + this.Handle2.localPosition) / 2f;
         
         Gizmos.color = Color.green;
-        Gizmos.DrawWireCube(_trans.TransformPoint(_handlePose), _sizeGizmos);
+        Gizmos.DrawWireCube(transform.TransformPoint(_handlePose), _sizeGizmos);
 
     }
 
     private void OnDrawGizmosSelected()
     {
-        var _trans = transform.GetComponent<Transform>();
         var _boxC = transform.GetComponent<BoxCollider2D>();
 
         if (!Application.isPlaying)
         {
             Gizmos.color = Color.red;
-            Vector2 _center = _trans.TransformPoint(_boxC.offset);
+            Vector2 _center = transform.TransformPoint(_boxC.offset);
             Gizmos.DrawWireCube(_center, _boxC.size);
 
             Gizmos.color = Color.grey;

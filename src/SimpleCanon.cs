@@ -177,9 +177,7 @@ public class SimpleCanon : MonoBehaviour
 
             // Mirrors the spread math in Start but recomputes the fire point live so the gizmo
             // follows the cannon while editing.
-            Transform _firePoint = GetComponent<Transform>();
-
-            Vector3 point = _firePoint.TransformPoint(Bullet_RespawnPoint);
+            Vector3 point = transform.TransformPoint(Bullet_RespawnPoint);
 
             //射向向量計算--------------------------------------
             if (Iteration > 1) {
@@ -228,7 +226,7 @@ public class SimpleCanon : MonoBehaviour
                 
                 Gizmos.DrawWireSphere(point, 0.07f);
 
-                Debug.DrawRay(point, (_firePoint.TransformDirection(Vector2.down)) * 0.75f);
+                Debug.DrawRay(point, (transform.TransformDirection(Vector2.down)) * 0.75f);
             }
 
             //--------------------------------------------------

@@ -37,12 +37,12 @@ public class Spike_Static_Des : MonoBehaviour {
             if (avatarChoice.activeInHierarchy == false)
             {
                 avatarChoice.transform.position = point;
-                avatarChoice.gameObject.SetActive(true);
+                avatarChoice.SetActive(true);
             }
             else
             {
                 var newGameObject = Instantiate(Avatars[Random.Range(0, Avatars.Length)], this.transform.position, Quaternion.identity);
-                newGameObject.transform.parent = this.gameObject.transform;
+                newGameObject.transform.parent = transform;
                 newGameObject.transform.position = point;
                 newGameObject.SetActive(true);
             }

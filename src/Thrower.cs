@@ -53,9 +53,7 @@ public class Thrower : MonoBehaviour {
 	}
     private void OnDrawGizmos()
     {
-        var _transform = this.GetComponent<Transform>();
-
-        Vector3 _pos = _transform.TransformPoint(this.Respawn_Point);
+        Vector3 _pos = transform.TransformPoint(this.Respawn_Point);
         
         Gizmos.color = Color.yellow;
         Gizmos.DrawWireSphere(_pos, 0.1f);

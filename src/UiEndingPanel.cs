@@ -80,18 +80,17 @@ public class UiEndingPanel : MonoBehaviour {
     
     private void OnDrawGizmos() {
         if (OnGizmos) {
-            Transform transform1 = this.GetComponent<Transform>();
-            Vector3 position1 = transform1.TransformPoint(BottlePos1);
-            Vector3 position2 = transform1.TransformPoint(BottlePos2);
-            Vector3 point = transform1.TransformPoint(TimebarPos1);
+            Vector3 position1 = transform.TransformPoint(BottlePos1);
+            Vector3 position2 = transform.TransformPoint(BottlePos2);
+            Vector3 point = transform.TransformPoint(TimebarPos1);
             Gizmos.color = Color.yellow;
             Gizmos.DrawWireSphere(position1, 5f);
             Gizmos.DrawWireSphere(position2, 5f);
             Gizmos.DrawLine(position1, position2);
-            if ((Object) Bottle != (Object) null)
+            if (Bottle != null)
                 Gizmos.DrawLine(position1, Bottle.position);
             Gizmos.DrawWireSphere(point, 5f);
-            if ((Object) BigTimeBar != (Object) null)
+            if (BigTimeBar != null)
                 Gizmos.DrawLine(point, BigTimeBar.position);
         }
     }

@@ -43,7 +43,7 @@ public class UiManager : MonoBehaviour
         {
             for (int i = 0; i < UIGroup.Length; i++)
             {
-                Transform _transform = UIGroup[i].GetComponent<Transform>();
+                Transform _transform = UIGroup[i].transform;
                 Animator _animator = UIGroup[i].GetComponent<Animator>();
 
                 //--add Dic--
@@ -55,7 +55,7 @@ public class UiManager : MonoBehaviour
                 }
                 // Every registered panel starts hidden; the dictionaries key them by GameObject
                 // name, so names must be unique.
-                UIGroup[i].gameObject.SetActive(false);
+                UIGroup[i].SetActive(false);
             }
 
         }

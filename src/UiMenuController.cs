@@ -49,7 +49,7 @@ public class UiMenuController : MonoBehaviour {
         // Camera starts at the origin regardless of Point0; only z is kept so the view depth is
         // unchanged.
         MainCamera.position = new Vector3(0f, 0f, MainCamera.position.z);
-        _tapText = TapToStart.transform.Find("Text").GetComponent<Transform>();
+        _tapText = TapToStart.transform.Find("Text");
         StartCoroutine(iStart());
 	}
 	
@@ -60,9 +60,9 @@ public class UiMenuController : MonoBehaviour {
     IEnumerator iStart() {
         Fade.gameObject.SetActive(true);
         Fade.Play("anime_fadeIn");
-        TapToStart.gameObject.SetActive(false);
+        TapToStart.SetActive(false);
         yield return new WaitForSeconds(1.5f);
-        TapToStart.gameObject.SetActive(true);
+        TapToStart.SetActive(true);
         // Text starts hidden and the blinker toggles it every half second from here.
         _tapText.gameObject.SetActive(false);
         _actUpdate = update0;
@@ -111,7 +111,7 @@ public class UiMenuController : MonoBehaviour {
     /// eases in even with a linear curve.
     /// </summary>
     private void update01() {
-        TapToStart.gameObject.SetActive(false);
+        TapToStart.SetActive(false);
 
         Vector2 point = new Vector2(MainCamera.position.x, MainCamera.position.y);
         float distance = Vector2.SqrMagnitude(Point1 - point);

@@ -64,7 +64,6 @@ public static class UtilitiesMethods {
 
         float posX = width * visionTime / maxValue;
 
-        var outPos = new Vector2(-posX,fixedY);
-        return outPos;
+        return new Vector2(-posX,fixedY);
     }
 }

@@ -44,7 +44,7 @@ public class VampTeleport : MonoBehaviour
 
         yield return new WaitForSeconds(Data.Timing1);
         GhostObejcts[2].gameObject.SetActive(true);
-        GhostObejcts[2].gameObject.transform.position = _oneQuarterPoint;
+        GhostObejcts[2].transform.position = _oneQuarterPoint;
         GhostObejcts[2].TargetPos = _lastPos;
 
         yield return new WaitForSeconds(Data.Timing2);
@@ -143,9 +143,8 @@ public class VampTeleport : MonoBehaviour
                 _direction = PlayerManager.Instance.ActivePlayer.FaceDirection ? -1 : 1;
             else _direction = 1;
 
-            Transform targetPos = GetComponent<Transform>();
             float stepLnth = Data.TeleLength / Data.Iteration;
-            Vector3 refPoint = targetPos.position;
+            Vector3 refPoint = transform.position;
             // Draws Iteration+1 marks, so both the start and the full-length end are shown.
             for (int i = 0; i < Data.Iteration + 1; i++)
             {

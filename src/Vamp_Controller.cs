@@ -78,7 +78,7 @@ public class Vamp_Controller : Player_Controller
         {
             if (hit.collider != null && hit.collider.tag == "MovingPlatform")
             {
-                transform.parent = hit.collider.gameObject.transform;
+                transform.parent = hit.collider.transform;
                 break;
             }
             else
@@ -244,16 +244,7 @@ public class Vamp_Controller : Player_Controller
     /// </summary>
     private bool sitState()
     {
-        bool toReturn = false;
-        if (GameInput.Vertical < -0.1f)
-        {
-            toReturn = true;
-        }
-        else
-        {
-            toReturn = false;
-        }
-        return toReturn;
+        return GameInput.Vertical < -0.1f;
     }
 
     private void parryObject(bool b)
@@ -263,8 +254,6 @@ public class Vamp_Controller : Player_Controller
     //Gizmos
     void OnDrawGizmos()
     {
-        // This local hides the component's transform property for the rest of the method.
-        Transform transform = GetComponent<Transform>();
         CapsuleCollider2D collider = GetComponent<CapsuleCollider2D>();
         //Lazer casting
         float height = YRayOffset + transform.position.y;
@@ -301,7 +290,7 @@ public class Vamp_Controller : Player_Controller
         if (collider)
         {
             Gizmos.color = Color.cyan;
-            Gizmos.matrix = GetComponent<Transform>().localToWorldMatrix;
+            Gizmos.matrix = transform.localToWorldMatrix;
             float radius = collider.size.x * 0.5f;
             // For a vertical capsule, the cap centres sit half the height minus the radius from
             // the offset centre. Example: size (1, 3) gives a radius of 0.5 and caps at ±1.

@@ -33,7 +33,7 @@ public class blade_disk : MonoBehaviour, IPoolable
 
     void Start()
     {
-        if (Collider != null) { Collider.isTrigger = false; } else { Debug.LogError("BoxCollider is emepty !"); };
+        if (Collider != null) { Collider.isTrigger = false; } else { Debug.LogError("BoxCollider is emepty !"); }
         _state = 0;
         _rigidBody = GetComponent<Rigidbody2D>();
         // Gravity is off, so V_Speed alone sets the vertical motion in every state.
@@ -99,7 +99,7 @@ public class blade_disk : MonoBehaviour, IPoolable
         // until collisions update them.
         this._state = 0;
         this._timer = 0;
-        this.gameObject.SetActive(false);;
+        this.gameObject.SetActive(false);
     }
     public bool OnChecker()
     {
@@ -159,7 +159,6 @@ public class blade_disk : MonoBehaviour, IPoolable
         if (GizmosOn)
         {
 
-            var _transform = GetComponent<Transform>();
             var _col = GetComponent<BoxCollider2D>();
 
             Gizmos.color = Color.yellow;
@@ -171,11 +170,11 @@ public class blade_disk : MonoBehaviour, IPoolable
             // than the Collider field.
             if (_x_Direction > 0)
             {
-                _boxPos = new Vector2(_transform.position.x + (Cast_Offset), _transform.position.y);
+                _boxPos = new Vector2(transform.position.x + (Cast_Offset), transform.position.y);
             }
             else
             {
-                _boxPos = new Vector2(_transform.position.x - (Cast_Offset), _transform.position.y);
+                _boxPos = new Vector2(transform.position.x - (Cast_Offset), transform.position.y);
 
             }
             Gizmos.DrawWireCube(_boxPos, _boxSize);

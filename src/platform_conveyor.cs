@@ -25,7 +25,7 @@ public class platform_conveyor : MonoBehaviour {
     private void Start()
     {
         if(Line1 != null && Line2 != null) {
-            Line1.gameObject.AddComponent<LineRenderer>();
+            Line1.AddComponent<LineRenderer>();
             _l1 = Line1.GetComponent<LineRenderer>();
             // The top line sits 0.85 above the cover pivots.
             _l1_Right = new Vector2(this.Cover_Right.position.x,this.Cover_Right.position.y + 0.85f);
@@ -33,7 +33,7 @@ public class platform_conveyor : MonoBehaviour {
             _l1_BoxCollider = Line1.GetComponent<BoxCollider2D>();
             setUp(_l1);
 
-            Line2.gameObject.AddComponent<LineRenderer>();
+            Line2.AddComponent<LineRenderer>();
             _l2 = Line2.GetComponent<LineRenderer>();
             _l2_Right = new Vector2(this.Cover_Right.position.x, this.Line2.transform.position.y);
             _l2_Left = new Vector2(this.Cover_Left.position.x, this.Line2.transform.position.y);

@@ -40,14 +40,14 @@ public class spike_static : Hazard {
             if (avatarChoice.activeInHierarchy == false)
             {
                 avatarChoice.transform.position = point;
-                avatarChoice.gameObject.SetActive(true);
+                avatarChoice.SetActive(true);
             }
             else
             {
                 // The clone is picked with a second random draw, so it may differ from
                 // avatarChoice.
                 var newGameObject = Instantiate(Avatars[Random.Range(0, Avatars.Length)], this.transform.position, Quaternion.identity);
-                newGameObject.transform.parent = this.gameObject.transform;
+                newGameObject.transform.parent = transform;
                 newGameObject.transform.position = point;
                 newGameObject.SetActive(true);
             }

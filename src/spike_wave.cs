@@ -39,7 +39,7 @@ public class spike_wave : MonoBehaviour {
         for (int i = 0; i < Data.WS_Amout_Spikes; i++)
         {
             var temp_Spike = Instantiate(Avatar_Spike, Vector2.down, Quaternion.identity).GetComponent<Spike_Wave_Act>();
-            temp_Spike.transform.parent = this.gameObject.transform;
+            temp_Spike.transform.parent = transform;
             temp_Spike.transform.localPosition = Vector2.down;
             temp_Spike.gameObject.SetActive(false);
             _spikes.Enqueue(temp_Spike);
@@ -89,8 +89,6 @@ public class spike_wave : MonoBehaviour {
     {
         if (this.OnGizmos)
         {
-            var _transform = this.GetComponent<Transform>();
-
             float distance = Vector2.Distance(this.Right_Handle.position, this.Left_Handle.position);
             int amountIterator = (int)(distance / _unit);
 
@@ -100,7 +98,7 @@ public class spike_wave : MonoBehaviour {
                 // Set spike at default point
                 Vector2 _pos = new Vector2(Left_Handle.localPosition.x + (i * 0.5f), 0);
 
-                Gizmos.DrawWireSphere(_transform.TransformPoint(_pos), 0.1f);
+                Gizmos.DrawWireSphere(transform.TransformPoint(_pos), 0.1f);
 
             }
         }

@@ -36,7 +36,7 @@ public class trap_holyWaterA : StateManager
         base.OnStart();
         this.BoxCollider = HolyWater_Area.GetComponent<BoxCollider2D>();
         ParticleEffect.gameObject.SetActive(false);
-        HolyWater_Area.gameObject.SetActive(false);
+        HolyWater_Area.SetActive(false);
     }
 
     /// <summary>
@@ -59,31 +59,30 @@ public class trap_holyWaterA : StateManager
     
     private void OnDrawGizmos()
     {
-        var _transform = this.GetComponent<Transform>();
         Gizmos.color = Color.yellow;
 
         if (!Application.isPlaying) 
         {
-            Gizmos.DrawWireSphere(_transform.TransformPoint(P0), .1f);
-            Gizmos.DrawWireSphere(_transform.TransformPoint(P1), .1f);
-            Gizmos.DrawWireSphere(_transform.TransformPoint(P2), .1f);
+            Gizmos.DrawWireSphere(transform.TransformPoint(P0), .1f);
+            Gizmos.DrawWireSphere(transform.TransformPoint(P1), .1f);
+            Gizmos.DrawWireSphere(transform.TransformPoint(P2), .1f);
 
-            Gizmos.DrawLine(_transform.TransformPoint(P0), _transform.TransformPoint(P1));
-            Gizmos.DrawLine(_transform.TransformPoint(P1), _transform.TransformPoint(P2));
+            Gizmos.DrawLine(transform.TransformPoint(P0), transform.TransformPoint(P1));
+            Gizmos.DrawLine(transform.TransformPoint(P1), transform.TransformPoint(P2));
         }
         else
         {
             float _x_direction = 1;
             float _playerPos = PlayerManager.Instance.ActivePlayer.transform.position.x;
 
-            if (_playerPos > _transform.position.x) 
+            if (_playerPos > transform.position.x) 
             { _x_direction = 1; }
             else
             { _x_direction = -1; }
 
             // In play mode only the landing point is shown, mirrored in x toward the player.
             Vector2 _pos = new Vector2(P2.x * _x_direction , P2.y);
-            Gizmos.DrawWireSphere(_transform.TransformPoint(_pos), .25f);
+            Gizmos.DrawWireSphere(transform.TransformPoint(_pos), .25f);
 
         }
     }
