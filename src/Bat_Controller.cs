@@ -21,7 +21,7 @@ public class Bat_Controller : Player_Controller {
 
         // Exactly two rays, one at each side of the circle collider; the loop in Update relies on
         // that count.
-        Rays = new RaycastHit2D[2];
+        Rays = new RaycastHit2D[RayAmount];
     }
 
     // Use this for initialization

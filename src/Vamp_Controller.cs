@@ -24,7 +24,7 @@ public class Vamp_Controller : Player_Controller
         base.Awake();
         CapsulCollider = GetComponent<CapsuleCollider2D>();
         AllColliders = GetComponents<Collider2D>();
-        Rays = new RaycastHit2D[2];
+        Rays = new RaycastHit2D[RayAmount];
         _plane = transform.Find("plane").GetComponent<SpriteRenderer>();
 
         // Half the capsule width plus RayDistance puts each ground ray just outside the collider's

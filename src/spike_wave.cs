@@ -48,7 +48,7 @@ public class spike_wave : MonoBehaviour {
         for (int i = 0; i < _iteration; i++)
         {
             // Slots sit at local y -1.2 below the handles and step by _unit.
-            Vector2 _pos = new Vector2(Left_Handle.localPosition.x + (i * 0.5f), -1.2f);
+            Vector2 _pos = new Vector2(Left_Handle.localPosition.x + (i * _unit), -1.2f);
             _positions[i] = _pos;
         }
 
@@ -96,7 +96,7 @@ public class spike_wave : MonoBehaviour {
             for (int i = 1; i < amountIterator; i++)
             {
                 // Set spike at default point
-                Vector2 _pos = new Vector2(Left_Handle.localPosition.x + (i * 0.5f), 0);
+                Vector2 _pos = new Vector2(Left_Handle.localPosition.x + (i * _unit), 0);
 
                 Gizmos.DrawWireSphere(transform.TransformPoint(_pos), 0.1f);
 
