@@ -111,12 +111,12 @@ public class GameManager : StateManager
 		base.OnStart();
     // The level number is the digits after the last underscore in the scene name, for example
     // "lv_12" gives 12. A non-numeric suffix makes int.Parse throw.
-    string number = SceneManager.GetActiveScene().name;
-    int finder = number.LastIndexOf("_");
+    string sceneName = SceneManager.GetActiveScene().name;
+    int finder = sceneName.LastIndexOf("_");
     string str = null;
-    for (int i = finder + 1; i < number.Length; i++)
+    for (int i = finder + 1; i < sceneName.Length; i++)
     {
-      str += number[i];
+      str += sceneName[i];
       Number_OfLevel = int.Parse(str);
     }
   }

@@ -68,7 +68,7 @@ public class Hammer : MonoBehaviour {
             // ends the phase.
             Up_Hammer.position = Vector2.Lerp(Up_Hammer.position, _up_BackwardPos, Time.deltaTime * BackwardSpeed);
             // reduce by distance between current position of the circle and _backWard position
-            float iteratorCalculator = Vector2.SqrMagnitude(_up_BackwardPos - Up_Hammer.position);
+            float sqrDistance = Vector2.SqrMagnitude(_up_BackwardPos - Up_Hammer.position);
 
             if (DoubleMovement)
             {
@@ -77,14 +77,14 @@ public class Hammer : MonoBehaviour {
 
             // 0.01 is squared distance, i.e. within 0.1 units; the hazard turns on only at the
             // start of the strike.
-            if (iteratorCalculator <= 0.01f){HazardCollider.gameObject.SetActive(true); _SmasherState = 2;}
+            if (sqrDistance <= 0.01f){HazardCollider.gameObject.SetActive(true); _SmasherState = 2;}
         }
         // Fast Move down
         if (_SmasherState == 2)
         {
             _timer += Time.deltaTime;
             Up_Hammer.position = Vector2.MoveTowards(Up_Hammer.position, Target.position, Time.deltaTime * MoveSpeed);
-            float iteratorCalculator = Vector2.SqrMagnitude(Target.position - Up_Hammer.position);
+            float sqrDistance = Vector2.SqrMagnitude(Target.position - Up_Hammer.position);
 
             if (DoubleMovement)
             {
@@ -93,14 +93,14 @@ public class Hammer : MonoBehaviour {
 
             // The strike holds at Target until SecondDelay has passed since it began, so
             // SecondDelay is also the minimum on-time of the hazard.
-            if (iteratorCalculator <= 0.01f && _timer >= SecondDelay)
+            if (sqrDistance <= 0.01f && _timer >= SecondDelay)
             { _timer = 0; HazardCollider.gameObject.SetActive(false); _SmasherState = 3; }
         }
         // Lift to initial position
         if (_SmasherState == 3)
         {
             Up_Hammer.position = Vector2.Lerp(Up_Hammer.position, _initial_UpPos, Time.deltaTime * BackwardSpeed);
-            float iteratorCalculator = Vector2.SqrMagnitude(_initial_UpPos - Up_Hammer.position);
+            float sqrDistance = Vector2.SqrMagnitude(_initial_UpPos - Up_Hammer.position);
 
             if (DoubleMovement)
             {
@@ -109,7 +109,7 @@ public class Hammer : MonoBehaviour {
 
             // Same 0.1-unit tolerance; the up hammer may not sit exactly on its start before the
             // next cycle.
-            if (iteratorCalculator <= 0.01f) { _SmasherState = 0; }
+            if (sqrDistance <= 0.01f) { _SmasherState = 0; }
         }
 
     }

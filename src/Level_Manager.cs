@@ -51,7 +51,7 @@ public class Level_Manager : MonoBehaviour {
         // A saved value of 1 marks the level as unlocked; 0 is the default when nothing is stored.
         if (SaveLoad_Manager.GetFloat(point,0f) == 1f)
             return;
-        SaveLoad_Manager.SetString(point,1f);
+        SaveLoad_Manager.SetFloat(point,1f);
         print(SaveLoad_Manager.GetFloat(point,0f));
     }
 }

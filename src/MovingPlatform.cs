@@ -25,8 +25,8 @@ public class MovingPlatform : PathMove
                 _line.material = this.LineMat;
             // One line point per node, set from world positions.
             _line.positionCount = Nodes.Count;
-            float b = 0f;
-            var c = Vector3.zero;
+            float halfWidth = 0f;
+            var edgeOffset = Vector3.zero;
 
             if (!Vert_Line)
             {
@@ -35,17 +35,17 @@ public class MovingPlatform : PathMove
                 // right.
                 if (transform.GetComponent<BoxCollider2D>() != null)
                 {
-                    b = transform.GetComponent<BoxCollider2D>().size.x * 0.5f;
-                    c += new Vector3(b, 0f, 0f);
+                    halfWidth = transform.GetComponent<BoxCollider2D>().size.x * 0.5f;
+                    edgeOffset += new Vector3(halfWidth, 0f, 0f);
                 }
 
                 for (int i = 0; i < Nodes.Count; i++)
                 {
                     var _pos = _savedNodes[i];
                     if (i == 0)
-                        _line.SetPosition(i, (_pos - c));
+                        _line.SetPosition(i, (_pos - edgeOffset));
                     else if (i == Nodes.Count - 1)
-                        _line.SetPosition(i, (_pos + c));
+                        _line.SetPosition(i, (_pos + edgeOffset));
                     else
                         _line.SetPosition(i, _pos);
                 }

@@ -18,13 +18,13 @@ public class NightKeeperObject : MonoBehaviour
     private Vector3 _inWorld;
     private Vector3 _respawnPoint;
     private float _timer;
-    TrailRenderer myMeshRenderer;
+    TrailRenderer _trail;
     // Use this for initialization
     void Start()
     {
-        myMeshRenderer = GetComponent<TrailRenderer>();
-        myMeshRenderer.sortingLayerName = layerName;
-        myMeshRenderer.sortingOrder = sortOrder;
+        _trail = GetComponent<TrailRenderer>();
+        _trail.sortingLayerName = layerName;
+        _trail.sortingOrder = sortOrder;
 
         _rect = UiManager.Instance.TimeBarTrans;
         RectTransformUtility.ScreenPointToWorldPointInRectangle(_rect,UiManager.Instance.TimeBarTrans.position,Camera.main,out _inWorld);
@@ -40,10 +40,10 @@ public class NightKeeperObject : MonoBehaviour
         RectTransformUtility.ScreenPointToWorldPointInRectangle(_rect, UiManager.Instance.TimeBarTrans.position, Camera.main, out _inWorld);
         _timer += Time.fixedDeltaTime;
         // Keeps its own z so only x and y follow the bar.
-        Vector3 _regretPos = new Vector3(_inWorld.x, _inWorld.y, transform.position.z);
-        transform.position = UtilitiesMethods.MoveTowardsWithCurve(_timer, _respawnPoint, _regretPos, Speed, MainCurve, CurveMlt);
+        Vector3 _targetPos = new Vector3(_inWorld.x, _inWorld.y, transform.position.z);
+        transform.position = UtilitiesMethods.MoveTowardsWithCurve(_timer, _respawnPoint, _targetPos, Speed, MainCurve, CurveMlt);
 
-        float _sqrDis = Vector3.SqrMagnitude(_regretPos - transform.position);
+        float _sqrDis = Vector3.SqrMagnitude(_targetPos - transform.position);
         // Squared distance under 0.001 (about 0.03 units) counts as arrival.
         if(_sqrDis < 0.001f)
         {

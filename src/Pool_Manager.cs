@@ -39,10 +39,10 @@ public class Pool_Manager : MonoBehaviour
 
     foreach (Pool item in PoolList)
     {
-      Queue<GameObject> m_pool = new Queue<GameObject>();
-      IPoolable m_ipool = item.Refrence.GetComponent<IPoolable>();
+      Queue<GameObject> pool = new Queue<GameObject>();
+      IPoolable poolable = item.Refrence.GetComponent<IPoolable>();
 
-      if (m_ipool != null)
+      if (poolable != null)
       {
         for (int i = 0; i < item.Size; i++)
         {
@@ -50,9 +50,9 @@ public class Pool_Manager : MonoBehaviour
           clone.SetActive(false);
           // PreLaunch runs once per instance, before first use.
           clone.GetComponent<IPoolable>().PreLaunch();
-          m_pool.Enqueue(clone);
+          pool.Enqueue(clone);
         }
-        m_poolHub.Add(m_ipool.GetType(), m_pool);
+        m_poolHub.Add(poolable.GetType(), pool);
       }
       else
         Debug.LogError(item.Refrence.name + " Is Not IPoolObject");
@@ -62,25 +62,25 @@ public class Pool_Manager : MonoBehaviour
   public GameObject Spawn
   (GameObject target,Vector3 pos,Quaternion rot)
   {
-    IPoolable m_ipool = target.GetComponent<IPoolable>();
+    IPoolable poolable = target.GetComponent<IPoolable>();
 
-    if (m_ipool == null)
+    if (poolable == null)
     { 
 			Debug.LogError("Target Is Not IPoolObject Type !!!");
 			return null;
 		}
     
 
-    if (!m_poolHub.ContainsKey(m_ipool.GetType()))
+    if (!m_poolHub.ContainsKey(poolable.GetType()))
     {
 			Debug.LogError("There is No This Type between Pools !!!");
 			return null; 
 		}
     
 
-    if (m_poolHub[m_ipool.GetType()].Count > 0)
+    if (m_poolHub[poolable.GetType()].Count > 0)
     {
-      GameObject reused = m_poolHub[m_ipool.GetType()].Dequeue();
+      GameObject reused = m_poolHub[poolable.GetType()].Dequeue();
       reused.GetComponent<IPoolable>().OnLaunch(pos, rot);
       return reused;
     }
@@ -96,23 +96,23 @@ public class Pool_Manager : MonoBehaviour
 
   public void Delete(GameObject target)
   {
-    IPoolable m_ipool = target.GetComponent<IPoolable>();
-    if (m_ipool == null)
+    IPoolable poolable = target.GetComponent<IPoolable>();
+    if (poolable == null)
     { Debug.LogError("Target Is Not IPoolObject Type !!!"); return; }
 
     // Only objects whose OnChecker returns true go back into the queue. Others are reset but not
     // stored again.
-    if (m_ipool.OnChecker())
+    if (poolable.OnChecker())
     {
-      System.Type type = m_ipool.GetType();
+      System.Type type = poolable.GetType();
       if (!m_poolHub.ContainsKey(type))
       {
         Debug.LogError("There is No This Type between Pools !!!");
         return;
       }
-      m_ipool.OnReset();
+      poolable.OnReset();
       m_poolHub[type].Enqueue(target);
     }
-    else { m_ipool.OnReset(); }
+    else { poolable.OnReset(); }
   }
 }

@@ -5,10 +5,9 @@ using UnityEngine;
 public class SaveLoad_Manager : MonoBehaviour 
 {
 	/// <summary>
-	/// Despite the name, the values are floats. The store is static, so it is shared and survives
-	/// scene loads.
+	/// The store is static, so it is shared and survives scene loads.
 	/// </summary>
-	static Dictionary<string, float> strings = new Dictionary<string, float>();
+	static Dictionary<string, float> floats = new Dictionary<string, float>();
 
 	public static string SavePath
 	{
@@ -50,15 +49,15 @@ public class SaveLoad_Manager : MonoBehaviour
 			Debug.Log("There is no any File");
 	}
 
-	public static void SetString(string key, float value)
+	public static void SetFloat(string key, float value)
 	{
-		strings[key] = value;
+		floats[key] = value;
 	}
 
 	public static float GetFloat(string key, float @default = 0.0f)
 	{
 		float value;
-		if (strings.TryGetValue(key, out value))
+		if (floats.TryGetValue(key, out value))
 			return value;
 		else
 			return @default;
@@ -66,7 +65,7 @@ public class SaveLoad_Manager : MonoBehaviour
 
 	public void ClearData()
 	{
-		strings.Clear();
+		floats.Clear();
 	}
 
 	void Awake()
@@ -92,14 +91,14 @@ public class SaveLoad_Manager : MonoBehaviour
 					return;
 			  	}
 			
-				var stringCount = reader.ReadInt32();
+				var floatCount = reader.ReadInt32();
 
-				for (int i = 0; i < stringCount; i++)
+				for (int i = 0; i < floatCount; i++)
 				{
 					var key = reader.ReadString();
 					var value = reader.ReadSingle();
 					// The store is static, so a manager loaded again finds its keys already there.
-					strings[key] = value;
+					floats[key] = value;
 				}  
 			}
 			else
@@ -111,7 +110,7 @@ public class SaveLoad_Manager : MonoBehaviour
 		catch (System.Exception)
 		{
 			Debug.LogError("An exception occurred while reading save file, loading with default values.");
-			strings.Clear();
+			floats.Clear();
 		}
 		finally
 		{
@@ -145,11 +144,11 @@ public class SaveLoad_Manager : MonoBehaviour
 		BinaryWriter writer = new BinaryWriter(file);
 		
 		writer.Write(SystemInfo.deviceUniqueIdentifier);  // device id
-		Debug.Log("strings Count = " + strings.Count);
-		writer.Write(strings.Count);
+		Debug.Log("strings Count = " + floats.Count);
+		writer.Write(floats.Count);
 		
 		
-		foreach (KeyValuePair<string, float> keyValuePair in strings)
+		foreach (KeyValuePair<string, float> keyValuePair in floats)
 		{
 			writer.Write(keyValuePair.Key);
 			writer.Write(keyValuePair.Value);
@@ -157,6 +156,6 @@ public class SaveLoad_Manager : MonoBehaviour
 		
 		file.Close();
 
-		Debug.Log("doules Count = " + strings.Count);
+		Debug.Log("doules Count = " + floats.Count);
 	}
 }

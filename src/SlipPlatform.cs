@@ -16,7 +16,7 @@ public class SlipPlatform : MonoBehaviour
     public float NormalDelay;
 
     [SerializeField] float _timer;
-    float _timer2;
+    float _shakeTimer;
 
     int _platformState;
 
@@ -80,7 +80,7 @@ public class SlipPlatform : MonoBehaviour
 
                 _platformState = 3;
                 _timer = 0;
-                _timer2 = 0;
+                _shakeTimer = 0;
                 return;
 
             }
@@ -89,11 +89,11 @@ public class SlipPlatform : MonoBehaviour
                 
                 _timer += Time.deltaTime;
 
-                _timer2 += Time.deltaTime * ShakeRate;
+                _shakeTimer += Time.deltaTime * ShakeRate;
 
-                float _abs1 = Mathf.Abs(Mathf.Sin(_timer2));
+                float _absSin = Mathf.Abs(Mathf.Sin(_shakeTimer));
 
-                float _curve = Curve.Evaluate(_abs1) * 0.15f;
+                float _curve = Curve.Evaluate(_absSin) * 0.15f;
 
                 for (int i = 0; i < Avatar.Length; i++) {
 

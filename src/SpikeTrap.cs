@@ -22,7 +22,7 @@ public class SpikeTrap : MonoBehaviour
 
     [SerializeField] int _trapState;
     [SerializeField] float _timer;
-    float _timer2;
+    float _shakeTimer;
 
     void Start()
     {
@@ -31,7 +31,7 @@ public class SpikeTrap : MonoBehaviour
         // trap off.
         _boxCollider.isTrigger = true;
         _timer = 0;
-        _timer2 = 0;
+        _shakeTimer = 0;
         _trapState = 0;
     }
 
@@ -41,11 +41,11 @@ public class SpikeTrap : MonoBehaviour
         if (_trapState == 1) {
 
             _timer += Time.deltaTime;
-            _timer2 += Time.deltaTime * ShakeRate;
+            _shakeTimer += Time.deltaTime * ShakeRate;
 
-            float _abs1 = Mathf.Abs(Mathf.Sin(_timer2));
+            float _absSin = Mathf.Abs(Mathf.Sin(_shakeTimer));
 
-            float _curve = Curve.Evaluate(_abs1) * ShakeFrequency;
+            float _curve = Curve.Evaluate(_absSin) * ShakeFrequency;
 
 
             // Raw quaternion write; ShakeFrequency scales the z value, so keep it small to keep
@@ -57,7 +57,7 @@ public class SpikeTrap : MonoBehaviour
 
                 _rota = new Quaternion(0, 0, 0, Avatar.localRotation.w);
                 Avatar.localRotation = _rota;
-                _timer2 = 0;
+                _shakeTimer = 0;
                 _timer = 0;
                 _trapState = 2;
 
@@ -70,9 +70,9 @@ public class SpikeTrap : MonoBehaviour
             // Moves in local space but checks the distance in world space; Pivot and TargetPoint
             // should share a parent for the two to agree.
             Pivot.localPosition = Vector2.MoveTowards(Pivot.localPosition, TargetPoint.localPosition, Time.deltaTime * MoveSpeed);
-            float _distance1 = Vector2.SqrMagnitude(TargetPoint.position - Pivot.position);
+            float _sqrDistance = Vector2.SqrMagnitude(TargetPoint.position - Pivot.position);
 
-            if (_distance1 <= 0.001f) {
+            if (_sqrDistance <= 0.001f) {
                 _trapState = 3;
             }
 

@@ -20,14 +20,14 @@ public class SpikeTrapB : MonoBehaviour
 
     [SerializeField] int _trapState;
     [SerializeField] float _timer;
-    float _timer2;
+    float _shakeTimer;
 
     void Start()
     {
         _boxCollider = GetComponent<BoxCollider2D>();
         _boxCollider.isTrigger = true;
         _timer = 0;
-        _timer2 = 0;
+        _shakeTimer = 0;
         _trapState = 0;
     }
 
@@ -37,11 +37,11 @@ public class SpikeTrapB : MonoBehaviour
         if (_trapState == 1)
         {
             _timer += Time.deltaTime;
-            _timer2 += Time.deltaTime * ShakeRate;
+            _shakeTimer += Time.deltaTime * ShakeRate;
 
-            float _abs1 = Mathf.Abs(Mathf.Sin(_timer2));
+            float _absSin = Mathf.Abs(Mathf.Sin(_shakeTimer));
 
-            float _curve = Curve.Evaluate(_abs1) * ShakeFrequency;
+            float _curve = Curve.Evaluate(_absSin) * ShakeFrequency;
 
 
             Quaternion _rota = new Quaternion(0, 0, _curve, Pivot.localRotation.w);
@@ -51,7 +51,7 @@ public class SpikeTrapB : MonoBehaviour
             {
                 _rota = new Quaternion(0, 0, 0, Pivot.localRotation.w);
                 Pivot.localRotation = _rota;
-                _timer2 = 0;
+                _shakeTimer = 0;
                 _timer = 0;
                 _trapState = 2;
             }

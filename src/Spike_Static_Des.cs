@@ -19,7 +19,7 @@ public class Spike_Static_Des : MonoBehaviour {
         
 
         // Adjust position of children
-        float iterator = distance / (Iteration - 1);
+        float spacing = distance / (Iteration - 1);
 
         for (int i = 0; i < Iteration; i++)
         {
@@ -28,7 +28,7 @@ public class Spike_Static_Des : MonoBehaviour {
             if (i == Iteration - 1)
             { point = new Vector2(Right_Point.position.x, Right_Point.position.y); }
             else
-            { point = new Vector2(Left_Point.position.x + (iterator * i), Right_Point.position.y); }
+            { point = new Vector2(Left_Point.position.x + (spacing * i), Right_Point.position.y); }
 
 
             // Inactive listed avatars are moved into place first; once active, copies are made
@@ -52,13 +52,13 @@ public class Spike_Static_Des : MonoBehaviour {
     private void OnDrawGizmos()
     {
         float distance = Right_Point.position.x - Left_Point.position.x;
-        float iterator = distance / (Iteration - 1);
+        float spacing = distance / (Iteration - 1);
 
         for (int i = 0; i < Iteration; i++)
         {
             Vector2 point = Vector2.zero;
             if (i == Iteration - 1) { point = new Vector2(Right_Point.position.x, Right_Point.position.y); }
-            else { point = new Vector2(Left_Point.position.x + (iterator * i), Right_Point.position.y); }
+            else { point = new Vector2(Left_Point.position.x + (spacing * i), Right_Point.position.y); }
 
             Gizmos.color = Color.yellow;
             Gizmos.DrawWireSphere(point, 0.1f);

@@ -80,18 +80,18 @@ public class UiEndingPanel : MonoBehaviour {
     
     private void OnDrawGizmos() {
         if (OnGizmos) {
-            Vector3 position1 = transform.TransformPoint(BottlePos1);
-            Vector3 position2 = transform.TransformPoint(BottlePos2);
-            Vector3 point = transform.TransformPoint(TimebarPos1);
+            Vector3 bottlePos1 = transform.TransformPoint(BottlePos1);
+            Vector3 bottlePos2 = transform.TransformPoint(BottlePos2);
+            Vector3 timebarPos = transform.TransformPoint(TimebarPos1);
             Gizmos.color = Color.yellow;
-            Gizmos.DrawWireSphere(position1, 5f);
-            Gizmos.DrawWireSphere(position2, 5f);
-            Gizmos.DrawLine(position1, position2);
+            Gizmos.DrawWireSphere(bottlePos1, 5f);
+            Gizmos.DrawWireSphere(bottlePos2, 5f);
+            Gizmos.DrawLine(bottlePos1, bottlePos2);
             if (Bottle != null)
-                Gizmos.DrawLine(position1, Bottle.position);
-            Gizmos.DrawWireSphere(point, 5f);
+                Gizmos.DrawLine(bottlePos1, Bottle.position);
+            Gizmos.DrawWireSphere(timebarPos, 5f);
             if (BigTimeBar != null)
-                Gizmos.DrawLine(point, BigTimeBar.position);
+                Gizmos.DrawLine(timebarPos, BigTimeBar.position);
         }
     }
 }

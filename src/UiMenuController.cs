@@ -45,7 +45,7 @@ public class UiMenuController : MonoBehaviour {
 
         _timer = 0f;
         // Assigned before the coroutine starts so the first Update already has a routine to call.
-        _actUpdate = update0;
+        _actUpdate = updateTapBlink;
         // Camera starts at the origin regardless of Point0; only z is kept so the view depth is
         // unchanged.
         MainCamera.position = new Vector3(0f, 0f, MainCamera.position.z);
@@ -65,28 +65,28 @@ public class UiMenuController : MonoBehaviour {
         TapToStart.SetActive(true);
         // Text starts hidden and the blinker toggles it every half second from here.
         _tapText.gameObject.SetActive(false);
-        _actUpdate = update0;
+        _actUpdate = updateTapBlink;
         yield return null;
     }
 
     public void OnMenu() {
         if (_canTouch) {
             _canTouch = false;
-            _actUpdate = update01;
+            _actUpdate = updateMenuPan;
         }
     }
 
     public void OnPlay() {
         if (_canTouch) {
             _canTouch = false;
-            _actUpdate = update02;
+            _actUpdate = updatePlayPan;
         }
     }
 
     public void OnCredits() {
         if (_canTouch) {
             _canTouch = false;
-            _actUpdate = update03;
+            _actUpdate = updateCreditsPan;
         }
     }
 
@@ -101,16 +101,16 @@ public class UiMenuController : MonoBehaviour {
     }
 
     #region METHODS UPDATE
-    private void update0() {
+    private void updateTapBlink() {
         _blink.blinkObject(_tapText);
     }
-    private void update00() {
+    private void updateIdle() {
     }
     /// <summary>
     /// Lerps from the current position each frame, so the curve value compounds and the camera
     /// eases in even with a linear curve.
     /// </summary>
-    private void update01() {
+    private void updateMenuPan() {
         TapToStart.SetActive(false);
 
         Vector2 point = new Vector2(MainCamera.position.x, MainCamera.position.y);
@@ -130,10 +130,10 @@ public class UiMenuController : MonoBehaviour {
             ButtonsPanel.gameObject.SetActive(true);
             _timer = 0f;
             _canTouch = true;
-            _actUpdate = update00; 
+            _actUpdate = updateIdle; 
         }
     }
-    private void update02() {
+    private void updatePlayPan() {
         Vector2 point = new Vector2(MainCamera.position.x, MainCamera.position.y);
         float distance = Vector2.SqrMagnitude(Point2 - point);
         _timer += Time.deltaTime;
@@ -148,10 +148,10 @@ public class UiMenuController : MonoBehaviour {
         if (_timer >= 1.7f) {
             _timer = 0f;
             _canTouch = true;
-            _actUpdate = update00; 
+            _actUpdate = updateIdle; 
         }
     }
-    private void update03() {
+    private void updateCreditsPan() {
         Vector2 point = new Vector2(MainCamera.position.x, MainCamera.position.y);
         float distance = Vector2.SqrMagnitude(Point3 - point);
         _timer += Time.deltaTime;
@@ -165,7 +165,7 @@ public class UiMenuController : MonoBehaviour {
         if (_timer >= 1.7f) {
             _timer = 0f;
             _canTouch = true;
-            _actUpdate = update00; 
+            _actUpdate = updateIdle; 
         }
     }
     #endregion METHODS UPDATE

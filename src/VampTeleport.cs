@@ -82,17 +82,17 @@ public class VampTeleport : MonoBehaviour
                                        transform.parent.position.y + _capsuleCollider.offset.y);
         // The capsule is centred at the body's height plus the collider offset, so it tests where
         // the body would actually stand.
-        Collider2D point = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f, 1 << LayerMask.NameToLayer("Solid"));
+        Collider2D blocker = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f, 1 << LayerMask.NameToLayer("Solid"));
 
-        if (point)
+        if (blocker)
         {
             float stepLength = (Data.TeleLength / Data.TeleIteration) * _direction;
             for (int i = 0; i < Data.TeleIteration; i++)
             {
                 _colliderPos = new Vector2(_colliderPos.x - stepLength, _colliderPos.y);
                 // As in the first test, only a Solid collider blocks a step.
-                point = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f, 1 << LayerMask.NameToLayer("Solid"));
-                if (point == null)
+                blocker = Physics2D.OverlapCapsule(_colliderPos, _capsuleCollider.size, CapsuleDirection2D.Vertical, 0f, 1 << LayerMask.NameToLayer("Solid"));
+                if (blocker == null)
                 {
                     break;
                 }
@@ -111,12 +111,12 @@ public class VampTeleport : MonoBehaviour
     public void Teleport()
     {
         TeleMechanicDone = false;
-        Vector2 v2 = TargetCalculate();
+        Vector2 target = TargetCalculate();
         // Example: a teleLength of 4 and an Iteration of 8 give 0.5, so the second ghost starts 2
         // units (4 steps) out.
         float length = _teleLength / Data.Iteration;
 
-        _lastPos = new Vector3(v2.x, transform.parent.position.y, transform.parent.position.z);
+        _lastPos = new Vector3(target.x, transform.parent.position.y, transform.parent.position.z);
         _secondPos = new Vector3(transform.parent.position.x +
                                  length * 4 * _direction, transform.parent.position.y, transform.parent.position.z);
         // The centre point is half the distance and the quarter point is in fact one eighth of it.

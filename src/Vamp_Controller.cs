@@ -221,15 +221,15 @@ public class Vamp_Controller : Player_Controller
     private void WallClimbing()
     {
         if (FaceDirection) {
-            C_RayPosC = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Front.x, Data.WallClimb_Ray_Front.y));
-            C_RayPosD = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Back.x, Data.WallClimb_Ray_Back.y));
+            _wallClimbPoint_Front = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Front.x, Data.WallClimb_Ray_Front.y));
+            _wallClimbPoint_Back = transform.TransformPoint(new Vector2(-1 * Data.WallClimb_Ray_Back.x, Data.WallClimb_Ray_Back.y));
         }
         else {
-            C_RayPosC = transform.TransformPoint(Data.WallClimb_Ray_Front);
-            C_RayPosD = transform.TransformPoint(Data.WallClimb_Ray_Back);
+            _wallClimbPoint_Front = transform.TransformPoint(Data.WallClimb_Ray_Front);
+            _wallClimbPoint_Back = transform.TransformPoint(Data.WallClimb_Ray_Back);
         }
-        _wallClimbRay_V = Physics2D.Raycast(C_RayPosC, AvatarTransform.TransformVector(Vector2.left).normalized, Data.WallClimb_Front_Dis, SolidLayer);
-        _wallClimbRay_B = Physics2D.Raycast(C_RayPosD, AvatarTransform.TransformVector(Vector2.right).normalized, Data.WallClimb_Back_Dis, SolidLayer);
+        _wallClimbRay_F = Physics2D.Raycast(_wallClimbPoint_Front, AvatarTransform.TransformVector(Vector2.left).normalized, Data.WallClimb_Front_Dis, SolidLayer);
+        _wallClimbRay_B = Physics2D.Raycast(_wallClimbPoint_Back, AvatarTransform.TransformVector(Vector2.right).normalized, Data.WallClimb_Back_Dis, SolidLayer);
     }
     private void SwapAvatarTransform()
     {
@@ -520,9 +520,9 @@ public class Vamp_Controller : Player_Controller
         // the hit lies less than 1.1 units above the player's origin.
         if (_m_Climb_Ray.collider != null && CanClimb)
         {
-            float checkAngle = _m_Climb_Ray.point.y - transform.position.y;
+            float hitHeight = _m_Climb_Ray.point.y - transform.position.y;
             
-            if (checkAngle < 1.1f)
+            if (hitHeight < 1.1f)
             {
                 _m_Climb_HitPoint = _m_Climb_Ray.point;
                 ActiveState = "midAutoClimb";
@@ -548,7 +548,7 @@ public class Vamp_Controller : Player_Controller
             _h_Climb_HitPoint = _h_Climb_Ray.point;
             ActiveState = "autoClimb";
         }
-        else if(_wallClimbRay_V.collider != null)
+        else if(_wallClimbRay_F.collider != null)
         {
             ActiveState = "wallClimb";
         }
@@ -690,13 +690,13 @@ public class Vamp_Controller : Player_Controller
     bool _wallJumpState = false;
     float _wallJumpTimer = 0.0f;
 
-    Vector2 C_RayPosC;
-    Vector2 C_RayPosD;
+    Vector2 _wallClimbPoint_Front;
+    Vector2 _wallClimbPoint_Back;
     Vector2 _wallJumpPoint;
     Vector2 _wallCurrentPos;
     [Space]
     [Header("WallClimbing Properties")]
-    RaycastHit2D _wallClimbRay_V;
+    RaycastHit2D _wallClimbRay_F;
     RaycastHit2D _wallClimbRay_B;
     [SerializeField] private float s_wallOffset;
     [SerializeField] private float s_wallSwapeSpeed = 1.0f;
@@ -764,7 +764,7 @@ public class Vamp_Controller : Player_Controller
         {
             ActiveState = "idle";
         }
-        else if (_wallClimbRay_V.collider == null)
+        else if (_wallClimbRay_F.collider == null)
         {
             ActiveState = "fall";
         }

@@ -63,8 +63,8 @@ public class platform_conveyor : MonoBehaviour {
         Circle_L.Rotate(_rot);
 
         // The offset is shared by every object using this material, not only this belt.
-        float _ran = this.Line_Material.mainTextureOffset.x + (Speed * Time.deltaTime);
-        Line_Material.mainTextureOffset = new Vector2(_ran, Line_Material.mainTextureOffset.y); //solo modifica la Offset.x
+        float _offsetX = this.Line_Material.mainTextureOffset.x + (Speed * Time.deltaTime);
+        Line_Material.mainTextureOffset = new Vector2(_offsetX, Line_Material.mainTextureOffset.y); //solo modifica la Offset.x
 
         // Children of Line1 are carried along at the belt speed in local x.
         if (Line1.transform.childCount > 0) //si es mayor que cero es decir que no esta vacio

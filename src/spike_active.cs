@@ -32,9 +32,9 @@ public class spike_active : MonoBehaviour {
         {
             // Spikes step along world x from Left_Point, so the row is meant to be horizontal.
             Vector2 _temPoint = new Vector2(Left_Point.position.x + i, Avatars_Group.position.y);
-            var objectPooler = Instantiate(Avatar, _temPoint , Quaternion.identity);
-            objectPooler.SetActive(true);
-            objectPooler.transform.parent = Avatars_Group.transform;
+            var spike = Instantiate(Avatar, _temPoint , Quaternion.identity);
+            spike.SetActive(true);
+            spike.transform.parent = Avatars_Group.transform;
         }
         if (!Destructible)
         {

@@ -22,7 +22,7 @@ public class spike_static : Hazard {
         _box_Collider.offset = new Vector2(centerPoint.x, _box_Collider.offset.y);
 
         // Adjust position of children
-        float iterator = (Right_Point.position.x - Left_Point.position.x) / (Iteration - 1);
+        float spacing = (Right_Point.position.x - Left_Point.position.x) / (Iteration - 1);
 
         for (int i = 0; i < Iteration; i++)
         {
@@ -31,7 +31,7 @@ public class spike_static : Hazard {
             if(i == Iteration -1)
             { point = new Vector2(Right_Point.position.x, Right_Point.position.y); }
             else
-            { point = new Vector2(Left_Point.position.x + (iterator * i), Right_Point.position.y); }
+            { point = new Vector2(Left_Point.position.x + (spacing * i), Right_Point.position.y); }
 
             
             // Reuses a listed avatar if it is still inactive, otherwise clones a random one as a
@@ -57,13 +57,13 @@ public class spike_static : Hazard {
 	private void OnDrawGizmos()
 	{
         float distance = Right_Point.position.x - Left_Point.position.x;
-        float iterator = distance / (Iteration - 1);
+        float spacing = distance / (Iteration - 1);
         
         for (int i = 0; i < Iteration; i++)
         {
             Vector2 point = Vector2.zero;
             if (i == Iteration-1) { point = new Vector2(Right_Point.position.x, Right_Point.position.y); }
-            else  { point = new Vector2(Left_Point.position.x + (iterator * i), Right_Point.position.y); }
+            else  { point = new Vector2(Left_Point.position.x + (spacing * i), Right_Point.position.y); }
 
             Gizmos.color = Color.yellow;
             Gizmos.DrawWireSphere(point, 0.1f);

@@ -114,7 +114,7 @@ public class GameFlowTests : GameTest
             Assert.Equal(open, slots[i].raycastTarget);
         }
 
-        SaveLoad_Manager.SetString("lv_lock_10", 1f);
+        SaveLoad_Manager.SetFloat("lv_lock_10", 1f);
         panel.PanelRefresher();
         Assert.Same(panel.Coffin_Sprites[1], slots[9].sprite);
 
@@ -157,7 +157,7 @@ public class GameFlowTests : GameTest
 
         EngineHost.Pause(true);
         long paused = new FileInfo(SaveLoad_Manager.SavePath).Length;
-        SaveLoad_Manager.SetString("lv_lock_3", 1f);
+        SaveLoad_Manager.SetFloat("lv_lock_3", 1f);
         EngineHost.Quit();
         Assert.True(new FileInfo(SaveLoad_Manager.SavePath).Length > paused);
 
