@@ -14,7 +14,7 @@ public class BatAndPowerUpTests : GameTest
         Wait(0.5f);
     }
 
-    // Job 21. The bat
+    // The bat
     [Fact]
     public void BlackWings_TurnTheVampIntoTheBat_ThatWalksJumpsDoubleJumps_AndTurnsBack()
     {
@@ -47,7 +47,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.InRange(Player.transform.position.y, 0f, 0.01f);
     }
 
-    // Job 21. The bat: refresh and head room
+    // The bat: refresh and head room
     [Fact]
     public void BlackWings_RefreshTheBatsTime_AndWithoutHeadRoomTheVampComesBackLower()
     {
@@ -66,7 +66,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.Equal(y - 1.4f, Player.transform.position.y, 2);
     }
 
-    // Job 22. PowerUp and PowerUpMap
+    // PowerUp and PowerUpMap
     [Fact]
     public void PowerUp_HidesOnTouch_ComesBackWithReplay_AndTheMapKeepsPositions()
     {
@@ -88,7 +88,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.False(once.transform.GetChild(0).gameObject.activeSelf);
     }
 
-    // Job 23. Lost Boots
+    // Lost Boots
     [Fact]
     public void LostBoots_Sprint_LongerWithEachBootTakenDuringIt()
     {
@@ -113,7 +113,7 @@ public class BatAndPowerUpTests : GameTest
         Assert.False(vamp.Sprinting);
     }
 
-    // Job 24. Night Keeper
+    // Night Keeper
     [Fact]
     public void NightKeeper_StopsTheClock_FliesToTheBar_AndAddsItsTime()
     {

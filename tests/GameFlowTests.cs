@@ -30,7 +30,7 @@ public class GameFlowTests : GameTest
         });
     }
 
-    // Job 1. Start-up
+    // Start-up
     [Fact]
     public void StartUp_LoadsSplash_KeepsMusicAndSave()
     {
@@ -46,7 +46,7 @@ public class GameFlowTests : GameTest
         Assert.Single(EngineHost.FindAll(typeof(MusicController)));
     }
 
-    // Job 2. Splash
+    // Splash
     [Fact]
     public void Splash_WaitsPlaysItsTimeline_ThenLoadsTheMenu()
     {
@@ -62,7 +62,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_mainMenu", Active);
     }
 
-    // Job 3. Main menu
+    // Main menu
     [Fact]
     public void MainMenu_PansTheCameraOnceAtATime()
     {
@@ -95,7 +95,7 @@ public class GameFlowTests : GameTest
         Assert.Equal(-10f, menu.MainCamera.position.z);
     }
 
-    // Job 4. Level select (and the unlocked level shows open)
+    // Level select (and the unlocked level shows open)
     [Fact]
     public void LevelSelect_ShowsTheUnlockedLevelsOpen_AndOpensOneThroughLoading()
     {
@@ -126,7 +126,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_2", Active);
     }
 
-    // Job 5. Loading
+    // Loading
     [Fact]
     public void Loading_ShowsTheScene_LoadsItAfterASecond_AndTurnsTheMusic()
     {
@@ -145,7 +145,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("menu", MusicController.Instance.Music_Source.clip.name);
     }
 
-    // Job 6. Progress
+    // Progress
     [Fact]
     public void Progress_IsUnlockedSavedOnPauseAndQuit_AndReadAtStart()
     {
@@ -175,7 +175,7 @@ public class GameFlowTests : GameTest
         Assert.False(File.Exists(SaveLoad_Manager.SavePath));
     }
 
-    // Job 6. Progress: the save's other-device and broken-file paths
+    // Progress: the save's other-device and broken-file paths
     [Theory]
     [InlineData("another-device", 1)]
     [InlineData(null, 5)]
@@ -193,7 +193,7 @@ public class GameFlowTests : GameTest
         Assert.Equal(0f, SaveLoad_Manager.GetFloat("lv_lock_2"));
     }
 
-    // Job 7. Level start
+    // Level start
     [Fact]
     public void LevelStart_LoadsTheEssentials_PlaysTheIntro_SummonsThePlayer_AndWaitsForInput()
     {
@@ -235,7 +235,7 @@ public class GameFlowTests : GameTest
         Assert.Same(running, GameManager.Instance.ActiveState);
     }
 
-    // Job 7. Level start: the Sequence opening
+    // Level start: the Sequence opening
     [Fact]
     public void Opening_Sequence_PlaysTheTimeline_WithoutTheDoor()
     {
@@ -250,7 +250,7 @@ public class GameFlowTests : GameTest
         Assert.True(Player.gameObject.activeSelf);
     }
 
-    // Job 7. Level start: the FlashSummon opening
+    // Level start: the FlashSummon opening
     [Fact]
     public void Opening_FlashSummon_SummonsAtOnce()
     {
@@ -262,7 +262,7 @@ public class GameFlowTests : GameTest
         Assert.NotNull(OpeningController.Instance);
     }
 
-    // Job 8. Level clock
+    // Level clock
     [Fact]
     public void Clock_CountsDownOnTheBar_AndKillsAtZero()
     {
@@ -279,7 +279,7 @@ public class GameFlowTests : GameTest
         Assert.False(Player.gameObject.activeSelf);
     }
 
-    // Job 9. Death and restart
+    // Death and restart
     [Fact]
     public void Death_ByHazard_TheLevelReloadsAfterTwoSeconds()
     {
@@ -304,7 +304,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_1", Active);
     }
 
-    // Job 10. Pause and the level's buttons
+    // Pause and the level's buttons
     [Fact]
     public void Pause_StopsTime_AndTheButtonsRestartGoHomeAndSlowDown()
     {
@@ -341,7 +341,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_mainMenu", Active);
     }
 
-    // Job 11. Level end
+    // Level end
     [Fact]
     public void LevelEnd_WalksOut_ShowsTheEndingPanel_UnlocksAndOpensTheNextLevel()
     {
@@ -366,7 +366,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_2", Active);
     }
 
-    // Job 11. Level end: the other ending, and level 10's end
+    // Level end: the other ending, and level 10's end
     [Fact]
     public void LevelEnd_WithoutTheFlash_AndAfterLevelTenTheInfoScene()
     {
@@ -384,7 +384,7 @@ public class GameFlowTests : GameTest
         Assert.Equal("lv_info", Active);
     }
 
-    // Job 12. Info
+    // Info
     [Fact]
     public void Info_GoesHome()
     {

@@ -46,7 +46,7 @@ public class HazardTests : GameTest
         return animator;
     }
 
-    // Job 25. Spike rows
+    // Spike rows
     [Fact]
     public void SpikeRows_PlaceTheirSpikesBetweenTwoPoints_AndTheStaticRowKills()
     {
@@ -80,7 +80,7 @@ public class HazardTests : GameTest
         Assert.Equal("State_GM_Death", GameState);
     }
 
-    // Job 26. Active spikes
+    // Active spikes
     [Fact]
     public void ActiveSpikes_RiseAndSink_DangerousOnlyWhileUp()
     {
@@ -120,7 +120,7 @@ public class HazardTests : GameTest
         Assert.Equal(-1f, group.transform.localPosition.y);
     }
 
-    // Job 27. Wave spikes
+    // Wave spikes
     [Fact]
     public void WaveSpikes_RaiseOneAfterAnother_AlongTheSlots()
     {
@@ -149,7 +149,7 @@ public class HazardTests : GameTest
         Assert.False(acts().OrderBy(a => a.transform.localPosition.x).First().enabled);
     }
 
-    // Job 28. Spike traps
+    // Spike traps
     [Fact]
     public void SpikeTraps_ShakeThenSlideOrSwing_WhenTouched()
     {
@@ -187,7 +187,7 @@ public class HazardTests : GameTest
         Assert.Equal(90f, swing.Pivot.eulerAngles.z, 1);
     }
 
-    // Job 29. Destructible spike
+    // Destructible spike
     [Fact]
     public void DestructibleSpike_KillsLikeAHazard_AndADiskBreaksIt()
     {
@@ -209,7 +209,7 @@ public class HazardTests : GameTest
         Assert.Equal("State_GM_Death", GameState);
     }
 
-    // Job 30. Hammer
+    // Hammer
     [Fact]
     public void Hammer_WaitsWindsUpStrikesWithItsHazard_AndLiftsBack()
     {
@@ -256,7 +256,7 @@ public class HazardTests : GameTest
         Assert.Equal(2f, pair.Down_Hammer.position.y, 2);
     }
 
-    // Job 31. Blade disk
+    // Blade disk
     [Fact]
     public void BladeDisk_FallsRollsTowardThePlayer_TurnsAtWalls_RidesPlatforms_AndGoesBackToThePool()
     {
@@ -289,7 +289,7 @@ public class HazardTests : GameTest
         Assert.NotEqual(0f, z);
     }
 
-    // Job 32. Cannon
+    // Cannon
     [Fact]
     public void Cannon_FiresOneOrASpreadFromThePool_ThenCoolsDown()
     {
@@ -323,7 +323,7 @@ public class HazardTests : GameTest
         Assert.Equal(new double[] { -150, -60, 30 }, spread.Select(v => System.Math.Round(System.Math.Atan2(v.y, v.x) * 180 / System.Math.PI)).OrderBy(a => a));
     }
 
-    // Job 33. Thrower
+    // Thrower
     [Fact]
     public void Thrower_AfterItsDelay_PlaysItsClip_WhoseLaunchSpawnsFromThePool()
     {
@@ -345,7 +345,7 @@ public class HazardTests : GameTest
         Assert.Equal(2, Disks.Count(d => d.gameObject.activeSelf));
     }
 
-    // Job 34. Lancer
+    // Lancer
     [Fact]
     public void Lancer_AttacksEveryDelay_AfterItsFirstDelay()
     {
@@ -364,7 +364,7 @@ public class HazardTests : GameTest
         Assert.True(lancer.Avatar_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.3f);
     }
 
-    // Job 35. Holy water
+    // Holy water
     [Fact]
     public void HolyWater_ActsThrowsTowardThePlayer_LandsAsAHazard_ThenWaitsAgain()
     {
@@ -408,7 +408,7 @@ public class HazardTests : GameTest
         Assert.False(trap.Hand.gameObject.activeSelf);
     }
 
-    // Job 36. Pool
+    // Pool
     [Fact]
     public void Pool_BuildsAtStart_Spawns_GrowsWhenEmpty_TakesBack_AndRefusesOthers()
     {

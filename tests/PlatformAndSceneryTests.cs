@@ -33,7 +33,7 @@ public class PlatformAndSceneryTests : GameTest
         return visits;
     }
 
-    // Job 37. PathMove: Loop, Ping and Once
+    // PathMove: Loop, Ping and Once
     [Theory]
     [InlineData(eMode.Loop, new[] { 0, 1, 2, 0 })]
     [InlineData(eMode.Ping, new[] { 0, 1, 2, 1, 0 })]
@@ -45,7 +45,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.Equal(mode != eMode.Once, path.enabled);
     }
 
-    // Job 37. MovingPlatform's line
+    // MovingPlatform's line
     [Fact]
     public void MovingPlatform_DrawsItsLine_ToThePlatformsOuterEdges()
     {
@@ -60,7 +60,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.Equal(new Vector3(6, 1, 0), line.GetPosition(2));
     }
 
-    // Job 38. SlipPlatform
+    // SlipPlatform
     [Fact]
     public void SlipPlatform_Touched_ShakesFallsAndComesBack()
     {
@@ -90,7 +90,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.False(slip.Avatar[1].GetComponent<Animator>().GetBool("fall"));
     }
 
-    // Job 39. Conveyor
+    // Conveyor
     [Fact]
     public void Conveyor_LaysItsBelt_TurnsItsWheels_ScrollsAndCarriesItsChildren()
     {
@@ -118,7 +118,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.Equal(1f, crate.transform.localPosition.x, 1);
     }
 
-    // Job 40. Rhythm box
+    // Rhythm box
     [Fact]
     public void RhythmBox_ShowsTheObjectsInItsArea_WhileSomethingIsInside()
     {
@@ -139,7 +139,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.False(platform.activeSelf);
     }
 
-    // Job 41. Activators
+    // Activators
     [Fact]
     public void Activators_BySwitchOnFirstTouch_ByDistanceWhileInRange()
     {
@@ -168,7 +168,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.False(fan.enabled);
     }
 
-    // Job 42. Scenery
+    // Scenery
     [Fact]
     public void Scenery_ParallaxByDepth_RotateAndSmokeTrail()
     {
@@ -212,7 +212,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.InRange(Vector2.Distance(trail.position, smoke.transform.position), 0f, 0.01f);
     }
 
-    // Job 43. Music
+    // Music
     [Fact]
     public void Music_PlaysAndStopsClips_HalfVolumeInPause()
     {
@@ -229,7 +229,7 @@ public class PlatformAndSceneryTests : GameTest
         Assert.Equal(1f, music.Music_Source.volume);
     }
 
-    // Job 44. For callers
+    // For callers
     [Fact]
     public void Helpers_WorldToCanvas_MarkerPositions_CurvedMoves_AndLayerNames()
     {

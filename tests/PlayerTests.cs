@@ -17,7 +17,7 @@ public class PlayerTests : GameTest
         return top;
     }
 
-    // Job 13. Input
+    // Input
     [Fact]
     public void Input_KeysAndTouchButtonsDriveTheSameMoves()
     {
@@ -42,7 +42,7 @@ public class PlayerTests : GameTest
         Assert.False(GameInput.JumpHold);
     }
 
-    // Job 14. Walk
+    // Walk
     [Fact]
     public void Walk_TurnsTheAvatar_StopsAtWalls_LeadsTheCamera()
     {
@@ -64,7 +64,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.CameraTargetPoint().x > Player.transform.position.x);
     }
 
-    // Job 15. Jump and fall: the height's bounds
+    // Jump and fall: the height's bounds
     [Fact]
     public void Jump_HeightFollowsTheHold_WithinItsBounds_AndLands()
     {
@@ -85,7 +85,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.Ground);
     }
 
-    // Job 15. Jump and fall: a ceiling
+    // Jump and fall: a ceiling
     [Fact]
     public void Jump_EndsAtACeiling()
     {
@@ -100,7 +100,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.Ground);
     }
 
-    // Job 15. Jump and fall: moving platforms carry the player
+    // Jump and fall: moving platforms carry the player
     [Fact]
     public void MovingPlatform_CarriesThePlayer()
     {
@@ -120,7 +120,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.x - x, 1.5f, 2.1f);
     }
 
-    // Job 16. Sit
+    // Sit
     [Fact]
     public void Sit_WhileDownIsHeld()
     {
@@ -136,7 +136,7 @@ public class PlayerTests : GameTest
         Assert.False(Vamp.Sitting);
     }
 
-    // Job 17. Tele-dash
+    // Tele-dash
     [Fact]
     public void TeleDash_JumpsAhead_WithItsGhosts_ThenCoolsDown()
     {
@@ -165,7 +165,7 @@ public class PlayerTests : GameTest
         Assert.False(Vamp.TeleDone);
     }
 
-    // Job 17. Tele-dash: stepping back out of a wall
+    // Tele-dash: stepping back out of a wall
     [Fact]
     public void TeleDash_StepsBackOutOfASolidWall()
     {
@@ -179,7 +179,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.x - x, 2.99f, 3.01f);
     }
 
-    // Job 18. Climbing: ledges
+    // Climbing: ledges
     [Fact]
     public void Climbing_MidAndHighLedgesAreClimbedByThemselves()
     {
@@ -204,7 +204,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 2.99f, 3.01f);
     }
 
-    // Job 18. Climbing: the wall climb
+    // Climbing: the wall climb
     [Fact]
     public void WallClimb_ClimbsUp_WallJumps_ClimbsOntoTheTop_AndFallsOffTheEnd()
     {
@@ -245,7 +245,7 @@ public class PlayerTests : GameTest
         Assert.InRange(Player.transform.position.y, 5.99f, 6.01f);
     }
 
-    // Job 18. Climbing: down the wall to the floor
+    // Climbing: down the wall to the floor
     [Fact]
     public void WallClimb_DownToTheFloor_EndsStandingOnIt()
     {
@@ -266,7 +266,7 @@ public class PlayerTests : GameTest
         Assert.True(Player.transform.position.x > x + 1f);
     }
 
-    // Job 19. Parry
+    // Parry
     [Fact]
     public void Parry_DestroysTheOneObjectInTheZone_InFrontOfHer()
     {
@@ -303,7 +303,7 @@ public class PlayerTests : GameTest
         Assert.True(first != null);
     }
 
-    // Job 20. Upside down
+    // Upside down
     [Fact]
     public void Phantom_TurnsTheVampUpsideDown_AndASecondTurnsItBack()
     {
